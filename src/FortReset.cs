@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FortReset : MonoBehaviour
+{
+    public TankMerge tankMerge;
+    void OnMouseUp()
+    {
+    }
+}

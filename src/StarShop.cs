@@ -1,0 +1,19 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class StarShop : MonoBehaviour
+{
+    void Start()
+    {
+        transform.localPosition = new Vector3(transform.position.x, 2436, transform.position.z);
+    }
+
+    public void OnBackBtn()
+    {
+        // SetUpdate(true) lets the slide run even while timeScale is 0.
+        transform.DOLocalMoveY(2436, 0.3f).SetUpdate(true);
+        Time.timeScale = 1;
+    }
+
+    
+}
