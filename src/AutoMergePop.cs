@@ -112,7 +112,8 @@ public class AutoMergePop : MonoBehaviour
     {
         cdGo.SetActive(true);
         StartCoroutine("AutoMerge");
-        // remainTime keeps the last value shown and is not set to 0 when the countdown ends.
+        // remainTime follows the value shown and is set to 0 when the countdown ends, so an
+        // ended auto-merge is not started again on the next launch or resume.
         while (time > 0)
         {
             remainTime = time;
@@ -121,6 +122,7 @@ public class AutoMergePop : MonoBehaviour
             yield return new WaitForSecondsRealtime(1);
             time--;
         }
+        remainTime = 0;
         AutoMergeFinish();
     }
 

@@ -20,14 +20,14 @@ public class LevelMode : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts cleared challenges by scanning keys "challenge0" to "challenge49". A key counts only
-    /// when it is stored as 1. The result shows as, for example, "12/50".
+    /// Counts cleared challenges by scanning keys "challenge1" to "challenge50", as levels are
+    /// saved. A key counts only when it is stored as 1. The result shows as, for example, "12/50".
     /// </summary>
     void Start()
     {
         int curLvi = 0;
         int totalLv = 50;
-        for (int i = 0; i < totalLv; i++)
+        for (int i = 1; i <= totalLv; i++)
         {
             if (PlayerPrefs.GetInt("challenge" + i, 0) == 1)
             {

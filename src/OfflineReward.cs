@@ -99,8 +99,8 @@ public class OfflineReward : MonoBehaviour
     {
         offlineGO.SetActive(false);
         Time.timeScale = 1;
-        // Claims pay a tenth, a fifth after an ad, or a third for 5 stars: 54000 gives 5400, 10800
-        // or 18000.
+        // Claims send ten coins of a tenth each, of a fifth after an ad, or of a third for 5 stars:
+        // 54000 pays 54000, 108000 or 180000.
         float gold = offlineGoldInt / 10;
         FlyDiamond.Instance.DestroyBrick(goldPos, gold, false, true);
         TTADManager.Instance.Click_Award("OfflineReward");

@@ -50,7 +50,7 @@ public class PiggyGold : MonoBehaviour
     public void UseGold()
     {
         float oldgold = float.Parse(PlayerPrefs.GetString("PiggyGold", "0"));
-        // Cracking pays out a tenth of the stored gold: 5000 gives 500.
+        // Cracking sends ten coins of a tenth of the stored gold each: 5000 pays 5000.
         FlyDiamond.Instance.DestroyBrick(transform, oldgold / 10, true, true);
 
         gold.text = "0$";
@@ -78,13 +78,13 @@ public class PiggyGold : MonoBehaviour
     }
 
     /// <summary>
-    /// leagueMax is the same array as League.Instance.leagueTarget, so the doubling changes that
-    /// array in place.
+    /// leagueMax is a copy of League.Instance.leagueTarget, so the doubling leaves the league
+    /// targets as they are.
     /// </summary>
     void InitLeagueMax()
     {
         float[] leagueTarget = League.Instance.leagueTarget;
-        leagueMax = leagueTarget;
+        leagueMax = (float[])leagueTarget.Clone();
         for (int i = 0; i < leagueMax.Length; i++)
         {
             leagueMax[i] *= 2;

@@ -27,7 +27,7 @@ public class ShootShop : MonoBehaviour
     int tempIndex=0;
     /// <summary>
     /// Base price of the next purchase at tempIndex, kept between calls so GenerateFortNormal can
-    /// charge it and then grow it.
+    /// grow it and then charge it.
     /// </summary>
     float tempPrice=0;
     [HideInInspector]
@@ -153,9 +153,9 @@ public class ShootShop : MonoBehaviour
     }
 
     /// <summary>
-    /// Places the tier's turret, charges tempPrice scaled by the shop discount, then works out and
-    /// shows the next price. buyTimes is read before the increment, so the shown price is one 1.07
-    /// or 1.175 step ahead.
+    /// Places the tier's turret, grows tempPrice by the tier's earlier buys and charges it scaled by
+    /// the shop discount (the price the button showed), then shows the next price. buyTimes is read
+    /// before the increment, so the shown price is one 1.07 or 1.175 step ahead.
     /// </summary>
     void GenerateFortNormal()//炮台循环
     {
@@ -166,7 +166,6 @@ public class ShootShop : MonoBehaviour
         // downLevel is 1-based, so level 1 reads downAddition[0]. A stored level of 0 or one past
         // the array length throws.
         float downAddition = ShopManager.Instance.downAddition[PlayerPrefs.GetInt("downLevel", 1) - 1];
-        Gold.Instance.UseGold(tempPrice * downAddition);
         if (tempIndex == 0)
         {
             // Index 0 grows 7% per buy from a flat 100: after 10 buys it is 100*1.07^10 ≈ 196.7,
@@ -177,13 +176,14 @@ public class ShootShop : MonoBehaviour
         }
         else
         {
-            // Multiplies the running tempPrice rather than the tier base price. Its result
-            // therefore depends on the tempPrice left by the previous call, unlike UpdateBuyBtn's
-            // formula.
+            // OnBuyBtn sets tempPrice to the tier base price, so this grows it by the tier's buys,
+            // as UpdateBuyBtn's formula does.
             tempPrice *= Mathf.Pow(1.175f, buyTimes);
             transform.Find("buy").Find("price").GetComponent<Text>().text = Conversion.StringUnit(tempPrice * 1.175f * downAddition);
             CheckBuyBtn(tempPrice * 1.175f * downAddition);
         }
+        // Charged once the price has grown by this tier's buys: the price the button showed.
+        Gold.Instance.UseGold(tempPrice * downAddition);
     }
 
     /// <summary>
@@ -195,10 +195,8 @@ public class ShootShop : MonoBehaviour
         targetFort = Plantform.Instance.forts[tempIndex+2].gameObject;
         fortGenerate.GenerateFort(targetFort);
 
-        // String concatenation runs left to right, so index 3 produces the key "buyTimes32", not
-        // "buyTimes5".
-        int buyTimes = PlayerPrefs.GetInt("buyTimes" + tempIndex+2, 0);
-        PlayerPrefs.SetInt("buyTimes" + tempIndex+2, buyTimes + 1);
+        int buyTimes = PlayerPrefs.GetInt("buyTimes" + (tempIndex + 2), 0);
+        PlayerPrefs.SetInt("buyTimes" + (tempIndex + 2), buyTimes + 1);
         float downAddition = ShopManager.Instance.downAddition[PlayerPrefs.GetInt("downLevel", 1) - 1];
         Gold.Instance.UseGold(tempPrice * downAddition);
         // tempIndex is never negative, so this sum is never 0 and the 1.175 branch always runs.

@@ -12,8 +12,8 @@ public class TapticUI : MonoBehaviour
 
     public void OnButtonClick()
     {
-        // Vibration is on unless the "vibration" preference holds something other than 1.
-        if (PlayerPrefs.GetInt("vibration", 1) == 1)
+        // Vibration is on unless the "Taptic" switch (Taptic_Menu) holds something other than 1.
+        if (PlayerPrefs.GetInt("Taptic", 1) == 1)
         {
             MultiHaptic.HapticLight();
         }

@@ -31,8 +31,9 @@ public class Timer : MonoBehaviour
     /// </summary>
     void Start()
     {
-        // When the countdown ends, speed-up turns off and the remaining seconds reset to 0.
-        TimeFinish += delegate () { ShootShop.Instance.speedUp = false; moneyTimeInt = 0; };
+        // When the countdown ends, speed-up turns off (tanks fire at the normal rate again) and the
+        // remaining seconds reset to 0.
+        TimeFinish += delegate () { ShootShop.Instance.StopSpeedUp(); moneyTimeInt = 0; };
         int offlineTime = OfflineReward.Instance.OfflineTime_Seconds();
         moneyTimeInt = PlayerPrefs.GetInt("moneyTimeInt", 0);
         if (moneyTimeInt != 0)

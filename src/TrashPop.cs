@@ -29,7 +29,8 @@ public class TrashPop : MonoBehaviour
             Time.timeScale = 1;
             Destroy(gameObject);
             tankMerge.ClearSelf();
-            // The refund is one tenth of the turret's starting price, e.g. 500 gives 50.
+            // The refund is ten coins of a tenth of the turret's starting price each, e.g. 500
+            // pays 500.
             var val = getGold / 10;
             FlyDiamond.Instance.DestroyBrick(GameObject.Find("trashcan").transform, val, true, true);
         });

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq;
+using Player;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// The engine stand-in is one per process, as the Unity player is: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// A run of the game through the player, driven by the player's own commands. It keeps every
+    /// line printed, and fails the test on any exception the game logged.
+    /// </summary>
+    sealed class Game
+    {
+        public readonly Session Session;
+        public readonly List<string> Log = new List<string>();
+
+        /// <summary>A fresh start of the player on a save holding the given prefs.</summary>
+        public Game(Dictionary<string, object> prefs = null, bool ads = true, int seed = 7)
+        {
+            var file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllLines(file, (prefs ?? new Dictionary<string, object>()).Select(p => p.Value switch
+            {
+                int i => $"int\t{p.Key}\t{i}",
+                float f => $"float\t{p.Key}\t{f.ToString("R", System.Globalization.CultureInfo.InvariantCulture)}",
+                _ => $"string\t{p.Key}\t{p.Value}",
+            }));
+            Session = new Session(file, ads, seed);
+            Collect(Session.Drain());
+        }
+
+        void Collect(IEnumerable<string> lines)
+        {
+            foreach (var l in lines)
+            {
+                Log.Add(l);
+                Assert.False(l.Contains("[exception]"), l);
+            }
+        }
+
+        /// <summary>Runs player commands, one a line; returns the last command's answer.</summary>
+        public string Do(params string[] commands)
+        {
+            string answer = null;
+            foreach (var c in commands)
+            {
+                var lines = Session.Exec(c);
+                answer = lines.LastOrDefault();
+                Collect(lines);
+            }
+            return answer;
+        }
+
+        public GameObject Find(string path) => Session.Find(path);
+
+        public string Text(string path) =>
+            Find(path).GetComponent<UnityEngine.UI.Text>()?.text ?? Find(path).GetComponent<TextMesh>().text;
+
+        public bool Active(string path) => Find(path).activeInHierarchy;
+    }
+}
