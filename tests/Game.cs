@@ -55,11 +55,35 @@ namespace Tests
             return answer;
         }
 
+        /// <summary>A save past the tutorial, already checked in today; more keys added or replaced.</summary>
+        public static Dictionary<string, object> Played(params (string key, object value)[] more)
+        {
+            var prefs = new Dictionary<string, object>
+            {
+                ["BuyGuide"] = 2, ["MergeGuide"] = 1, ["DeagGuide"] = 1,
+                ["DayOfYear"] = System.DateTime.Now.DayOfYear, ["NewDay"] = 0,
+            };
+            foreach (var (key, value) in more) prefs[key] = value;
+            return prefs;
+        }
+
+        /// <summary>The stored form of the time some minutes ago.</summary>
+        public static string Ago(double minutes) => System.DateTime.Now.AddMinutes(-minutes).ToBinary().ToString();
+
         public GameObject Find(string path) => Session.Find(path);
+
+        public static float Gold => float.Parse(PlayerPrefs.GetString("Gold", "1000"));
 
         public string Text(string path) =>
             Find(path).GetComponent<UnityEngine.UI.Text>()?.text ?? Find(path).GetComponent<TextMesh>().text;
 
         public bool Active(string path) => Find(path).activeInHierarchy;
+
+        /// <summary>Whether anything stands at the path (the player's commands would find it).</summary>
+        public bool Exists(string path)
+        {
+            try { return Find(path) != null; }
+            catch (System.Exception) { return false; }
+        }
     }
 }

@@ -55,6 +55,9 @@ namespace UnityStandIn
             DG.Tweening.TweenManager.Reset();
             Physics2DWorld.Reset();
             Font.ResetRebuiltHandlers();
+            Facebook.Unity.FB.Reset();
+            PhoneActivity.Reset();
+            Sdk.Calls.Clear();
         }
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;

@@ -1,0 +1,95 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class FightTests
+    {
+        static GameObject[] Bricks => GameObject.FindGameObjectsWithTag("Brick");
+
+        [Fact]
+        public void PlatformTanksShootBricksWhosePayoutsFillGoldAndTheLeagueBar()
+        {
+            var game = new Game(Game.Played(("plantform11", 1)));
+            game.Do("wait 0.2");
+            var health = Bricks.ToDictionary(b => b, b => b.GetComponent<Brick>().healthInt);
+            game.Do("wait 4");
+            Assert.Contains(health.Keys, b => b && b.GetComponent<Brick>().healthInt < health[b]
+                && b.transform.Find("health").GetComponent<TextMesh>().text == Conversion.StringUnitBrick(b.GetComponent<Brick>().healthInt));
+            Assert.Contains(health.Keys, b => !b);
+            Assert.True(Game.Gold > 1000);
+            Assert.True(Progress.Instance.slider.value > 0);
+            Assert.Equal(Progress.Instance.slider.value, PlayerPrefs.GetFloat("leagueProgress"));
+        }
+
+        [Fact]
+        public void AStarBrickGivesAStar()
+        {
+            var game = new Game(Game.Played(("plantform11", 6)));
+            game.Do("wait 0.2");
+            foreach (var b in Bricks) Object.Destroy(b);
+            var star = Object.Instantiate(BrickGenerate.Instance.bricks[2], BrickGenerate.Instance.parent);
+            star.GetComponent<Brick>().healthInt = 1;
+            star.transform.position = new Vector3(0, 0.5f, 90);
+            game.Do("wait 3");
+            Assert.False(star);
+            Assert.Equal(1, PlayerPrefs.GetInt("star"));
+            Assert.Equal("1", game.Text("CanvasTop/star/text"));
+        }
+
+        [Fact]
+        public void RowsComeDownOnlyOnceTheTutorialIsDone()
+        {
+            var game = new Game();
+            game.Do("wait 4");
+            Assert.Equal(0, BrickGenerate.Instance.parent.position.y, 3);
+
+            game = new Game(Game.Played());
+            int before = Bricks.Length;
+            game.Do("wait 4.1");
+            Assert.InRange(BrickGenerate.Instance.parent.position.y, -1.5f, -1.35f);
+            Assert.True(Bricks.Length > before);
+        }
+
+        [Fact]
+        public void BricksNearTheLineRunTheAlarmAndAtTheBlastLineBlowTheScreenIntoThePiggyBank()
+        {
+            var game = new Game(Game.Played(("plantform11", 1)));
+            var alarm = game.Find("CanvasTop/Alarm/alarm").GetComponent<Image>();
+            game.Do("wait 0.2");
+            float loudest = 0;
+            GameObject[] field = null, balls = null;
+            for (int frame = 0; frame < 1200; frame++)
+            {
+                field = Bricks.Where(b => b.transform.position.y <= BrickGenerate.Instance.TopPos.position.y).ToArray();
+                balls = GameObject.Find("BallParent").transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
+                game.Do("wait 0.016");
+                loudest = Mathf.Max(loudest, alarm.color.a);
+                if (field.All(b => !b)) break;
+            }
+            Assert.True(loudest > 0.2f);
+            Assert.NotEmpty(field);
+            Assert.All(field, b => Assert.False(b));
+            Assert.NotEmpty(balls);
+            Assert.All(balls, b => Assert.False(b));
+            game.Do("wait 1.5");
+            Assert.True(float.Parse(PlayerPrefs.GetString("PiggyGold", "0")) > 0);
+            Assert.Equal(0, alarm.color.a, 2);
+        }
+
+        [Fact]
+        public void TheAKeyBlastsAtMostOnceASecond()
+        {
+            var game = new Game(Game.Played());
+            game.Do("wait 0.2", "key A");
+            Assert.Empty(Bricks);
+            var row = Object.Instantiate(BrickGenerate.Instance.bricks[0], BrickGenerate.Instance.parent);
+            game.Do("key A");
+            Assert.True(row);
+            game.Do("wait 1", "key A");
+            Assert.False(row);
+        }
+    }
+}
