@@ -67,6 +67,22 @@ namespace Tests
             return prefs;
         }
 
+        /// <summary>
+        /// Seeds the game's random numbers so that the next draws, made as the game will make
+        /// them, satisfy the condition.
+        /// </summary>
+        public static void NextRandom(System.Func<bool> draws)
+        {
+            for (int seed = 0; seed < 10000; seed++)
+            {
+                Random.InitState(seed);
+                if (!draws()) continue;
+                Random.InitState(seed);
+                return;
+            }
+            Assert.Fail("no seed gives those draws");
+        }
+
         /// <summary>The stored form of the time some minutes ago.</summary>
         public static string Ago(double minutes) => System.DateTime.Now.AddMinutes(-minutes).ToBinary().ToString();
 
