@@ -192,8 +192,9 @@ public class Conversion : MonoBehaviour {
         }
         if (A_Place != -1) AL--;
         if (B_Place != -1) BL--;
-        // After this line A_Place holds the total count of fractional digits in the product.
-        A_Place += B_Place;
+        // After this line A_Place holds the total count of fractional digits in the product; an
+        // operand without a dot (-1) has none.
+        A_Place = Math.Max(A_Place, 0) + Math.Max(B_Place, 0);
 
         int[] C = new int[AL + BL];
         for (int i = AL - 1; i >= 0; i--)
@@ -219,7 +220,8 @@ public class Conversion : MonoBehaviour {
             }
             else Cchar[p] = Convert.ToString(C[i])[0];
         }
-        s = new string(Cchar);
+        // The unused tail of Cchar is dropped with the '\0' it holds.
+        s = new string(Cchar).TrimEnd('\0');
         // Only the integer part is returned. The fractional digits are cut at the dot.
         s = s.Split('.')[0];
         return s;

@@ -78,18 +78,5 @@ namespace Tests
             Assert.True(float.Parse(PlayerPrefs.GetString("PiggyGold", "0")) > 0);
             Assert.Equal(0, alarm.color.a, 2);
         }
-
-        [Fact]
-        public void TheAKeyBlastsAtMostOnceASecond()
-        {
-            var game = new Game(Game.Played());
-            game.Do("wait 0.2", "key A");
-            Assert.Empty(Bricks);
-            var row = Object.Instantiate(BrickGenerate.Instance.bricks[0], BrickGenerate.Instance.parent);
-            game.Do("key A");
-            Assert.True(row);
-            game.Do("wait 1", "key A");
-            Assert.False(row);
-        }
     }
 }

@@ -33,12 +33,15 @@ namespace Tests
             Collect(Session.Drain());
         }
 
+        /// <summary>Set where the game is meant to log an exception (Unity logs it and goes on).</summary>
+        public bool ExceptionsExpected;
+
         void Collect(IEnumerable<string> lines)
         {
             foreach (var l in lines)
             {
                 Log.Add(l);
-                Assert.False(l.Contains("[exception]"), l);
+                Assert.False(!ExceptionsExpected && l.Contains("[exception]"), l);
             }
         }
 

@@ -1,0 +1,141 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class ChallengeTests
+    {
+        const string List = "Canvas/challengeUI/levels";
+
+        static Game ToChallenge(params (string, object)[] more)
+        {
+            var game = new Game(Game.Played(more));
+            game.Do("wait 0.5", "click CanvasTop/levelMode/play", "wait 0.5");
+            Assert.Equal("Challenge", Engine.SceneName);
+            return game;
+        }
+
+        static GameObject[] Bricks => GameObject.FindGameObjectsWithTag("Brick");
+
+        [Fact]
+        public void ThePlayButtonSavesTheTimersAndLoadsTheChallenge()
+        {
+            var game = new Game(Game.Played(("challenge1", 1), ("challenge50", 1), ("moneyTimeInt", 300), ("AutoMergeTime", 100)));
+            game.Do("wait 2");
+            Assert.Equal("2/50", game.Text("CanvasTop/levelMode/passed"));
+            Assert.True(game.Active("CanvasTop/levelMode/tip"));
+            var sdk = TTADManager.Instance;
+            game.Do("click CanvasTop/levelMode/play");
+            Assert.InRange(PlayerPrefs.GetInt("moneyTimeInt"), 297, 299);
+            Assert.InRange(PlayerPrefs.GetInt("AutoMergeTime"), 97, 99);
+            Assert.Equal("Challenge", Engine.SceneName);
+            Assert.Same(sdk, TTADManager.Instance);
+            game.Do("wait 0.5");
+            Assert.Equal("2/50", game.Text("Canvas/challengeUI/passed"));
+        }
+
+        [Fact]
+        public void TheTriesTipWaitsForTheTutorial()
+        {
+            var game = new Game();
+            game.Do("wait 1");
+            Assert.False(game.Active("CanvasTop/levelMode/tip"));
+        }
+
+        [Fact]
+        public void LockedAndPassedLevelsCantBePlayedAndPlayingCostsATry()
+        {
+            var game = ToChallenge(("maxUnLockLv", 3), ("challenge1", 1));
+            Assert.True(game.Active(List + "/lv1/passed"));
+            Assert.False(game.Find(List + "/lv1").GetComponent<Button>().interactable);
+            Assert.True(game.Active(List + "/lv4/lock"));
+            Assert.False(game.Active(List + "/lv3/lock"));
+            Assert.Equal("3/3", game.Text("Canvas/challengeUI/tries"));
+
+            game.Do("click " + List + "/lv4", "wait 0.5");
+            Assert.False(game.Exists("level4(Clone)"));
+            game.Do("click " + List + "/lv3", "wait 0.5");
+            Assert.True(game.Exists("level3(Clone)"));
+            Assert.False(game.Active("Canvas/challengeUI"));
+            Assert.Equal(2, PlayerPrefs.GetInt("RemainChallenge"));
+            Assert.Equal("2/3", game.Text("Canvas/challengeUI/tries"));
+        }
+
+        [Fact]
+        public void WithNoTriesLeftAnAdPlaysTheLevel()
+        {
+            var game = ToChallenge(("RemainChallenge", 0));
+            game.Do("click " + List + "/lv1");
+            Assert.True(game.Active("Canvas/RetryPop(Clone)"));
+            game.Do("click Canvas/RetryPop(Clone)/yes", "wait 2");
+            Assert.True(game.Exists("level1(Clone)"));
+            Assert.False(game.Exists("Canvas/RetryPop(Clone)"));
+            Assert.Equal(0, PlayerPrefs.GetInt("RemainChallenge"));
+        }
+
+        [Fact]
+        public void WithNoAdTheRetryIsGreyedAndNoCloses()
+        {
+            var game = new Game(Game.Played(("RemainChallenge", 0)), ads: false);
+            game.Do("wait 0.5", "click CanvasTop/levelMode/play", "wait 0.5", "click " + List + "/lv1");
+            Assert.False(game.Find("Canvas/RetryPop(Clone)/yes").GetComponent<Button>().interactable);
+            game.Do("click Canvas/RetryPop(Clone)/no", "wait 0.1");
+            Assert.False(game.Exists("Canvas/RetryPop(Clone)"));
+        }
+
+        [Fact]
+        public void AimingTheTurretClearsTheLevelAndThePassPopupPaysAndUnlocks()
+        {
+            var game = ToChallenge(("star", 1));
+            game.Do("click " + List + "/lv1", "wait 0.5");
+            var turret = GameObject.FindGameObjectWithTag("fort").transform;
+            game.Do("press Canvas/aim");
+            for (int i = 1; i <= 3 && Bricks.Length > 0; i++)
+                foreach (var brick in Bricks.Where(b => b.transform.position.x != 0))
+                    if (brick) game.Do("point level1(Clone)/bricks/" + brick.name + "#1", "wait 2");
+            Assert.True(turret.up.x != 0);
+            game.Do("release", "wait 1");
+            Assert.True(game.Active("Canvas/PassPop(Clone)"));
+            Assert.False(GameObject.FindGameObjectWithTag("fort").GetComponent<ShootBall>().shootSwitch);
+            game.Do("click Canvas/PassPop(Clone)/yes", "wait 1");
+            Assert.Equal(11, PlayerPrefs.GetInt("star"));
+            Assert.Equal(1, PlayerPrefs.GetInt("challenge1"));
+            Assert.Equal(2, PlayerPrefs.GetInt("maxUnLockLv"));
+            Assert.False(game.Exists("level1(Clone)"));
+            Assert.True(game.Active("Canvas/challengeUI"));
+            Assert.Contains("log: quest&is_success|success&quest_type|1", game.Log);
+        }
+
+        [Fact]
+        public void ABrickAtTheLineFailsTheLevelOnceAndHomeGoesBackSkippingTheOfflinePopup()
+        {
+            var game = ToChallenge();
+            game.Do("click " + List + "/lv1", "wait 30");
+            Assert.Single(GameObject.Find("Canvas").transform.Cast<Transform>(), t => t.name == "FailPop(Clone)");
+            Assert.Contains("log: quest&is_success|fail&quest_type|1", game.Log);
+            game.Do("click Canvas/FailPop(Clone)/yes", "wait 1");
+            Assert.False(game.Exists("level1(Clone)"));
+            Assert.True(game.Active("Canvas/challengeUI"));
+
+            PlayerPrefs.SetString("offlineTime", Game.Ago(10));
+            game.Do("click Canvas/challengeUI/home", "wait 1");
+            Assert.Equal("SampleScene", Engine.SceneName);
+            Assert.False(game.Active("CanvasTop/offline"));
+            Assert.Equal(0, PlayerPrefs.GetInt("FromChallenge"));
+        }
+
+        [Fact]
+        public void ThePassPopupsAdDoublesTheStars()
+        {
+            var game = ToChallenge();
+            game.Do("click " + List + "/lv1", "wait 0.5");
+            foreach (var b in Bricks.Where(b => b.transform.position.x != 0)) Object.Destroy(b);
+            game.Do("wait 2", "click Canvas/PassPop(Clone)/double", "wait 2");
+            Assert.Equal(20, PlayerPrefs.GetInt("star"));
+            Assert.Equal(2, PlayerPrefs.GetInt("maxUnLockLv"));
+        }
+    }
+}
