@@ -15,15 +15,16 @@ namespace Tests
         public void BlastsFillThePiggyBankAndStarsCrackItForTheGold()
         {
             var game = new Game(Game.Played(("PiggyGold", "250"), ("star", 5)));
-            game.Do("wait 0.5");
-            Assert.Equal("250$", game.Text("CanvasTop/piggy/amount"));
-            Assert.Equal(600, game.Find("CanvasTop/piggy/bar").GetComponent<Slider>().maxValue);
-            game.Do("key A", "wait 1");
+            game.Do("wait 0.5", "click CanvasTop/piggy/open");
+            Assert.Equal(0, Time.timeScale);
+            Assert.Equal("250$", game.Text(Pop + "/amount"));
+            Assert.Equal(600, game.Find(Pop + "/bar").GetComponent<Slider>().maxValue);
+            game.Do("click " + Pop + "/back", "key A", "wait 1");
             float piggy = float.Parse(PlayerPrefs.GetString("PiggyGold"));
             Assert.True(piggy > 250);
+            Assert.Equal(Conversion.StringUnit(piggy) + "$", game.Text(Pop + "/amount"));
 
             game.Do("click CanvasTop/piggy/open");
-            Assert.Equal(0, Time.timeScale);
             Assert.Equal("3", game.Text(Pop + "/claim/price"));
             game.Do("click " + Pop + "/claim", "wait 1.5");
             Assert.Equal(2, PlayerPrefs.GetInt("star"));
@@ -37,10 +38,9 @@ namespace Tests
         public void ItHoldsUpToTwiceTheLeagueTargetAndTooFewStarsGrey()
         {
             var game = new Game(Game.Played(("PiggyGold", "900"), ("star", 2)));
-            game.Do("wait 0.5");
-            Assert.Equal("600", game.Text("CanvasTop/piggy/amount"));
-            Assert.Equal(600, game.Find("CanvasTop/piggy/bar").GetComponent<Slider>().value);
-            game.Do("click CanvasTop/piggy/open");
+            game.Do("wait 0.5", "click CanvasTop/piggy/open");
+            Assert.Equal("600", game.Text(Pop + "/amount"));
+            Assert.Equal(600, game.Find(Pop + "/bar").GetComponent<Slider>().value);
             Assert.False(game.Find(Pop + "/claim").GetComponent<Button>().interactable);
             Assert.Equal(300, League.Instance.leagueTarget[0]);
         }

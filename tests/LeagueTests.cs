@@ -24,6 +24,7 @@ namespace Tests
 
             game.Do("click " + Suggest + "/panel/sure", "wait 2");
             Assert.Equal(1, PlayerPrefs.GetInt("league"));
+            Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("Brick"), b => b.transform.position.y <= BrickGenerate.Instance.TopPos.position.y);
             Assert.Equal(0, Progress.Instance.slider.value);
             Assert.Equal(4500, Progress.Instance.slider.maxValue);
             Assert.False(game.Active(Suggest));

@@ -182,11 +182,11 @@ namespace Player.Scenes
 
             piggy.transform.localPosition = new Vector3(-440, 680, 0);
             FxButton("open", piggy.transform, piggy, nameof(PiggyGold.OnPiggyBtn), 0, 0, 120, 120);
-            piggy.gold = Text("amount", piggy.transform, "", 0, -80);
-            piggy.goldSlider = Slider("bar", piggy.transform, 0, -110, 150, 20);
             piggy.piggyPop = Image("piggyPop", top, 0, 0, 1080, 1920, false, true).gameObject;
             piggy.scalePop = Rect("panel", piggy.piggyPop.transform, 0, 0, 800, 900);
             piggy.scalePop.localScale = Vector3.zero;
+            piggy.gold = Text("amount", piggy.scalePop, "", 0, 100);
+            piggy.goldSlider = Slider("bar", piggy.scalePop, 0, 0, 600, 40);
             piggy.claimBtn = Button("claim", piggy.scalePop, piggy, nameof(PiggyGold.OnClaimBtn), 0, -200);
             piggy.claimStar = Text("price", piggy.claimBtn.transform);
             Button("back", piggy.scalePop, piggy, nameof(PiggyGold.OnBackBtn), 350, 400);
