@@ -168,7 +168,6 @@ namespace Player
             if (target == null) return $"nothing to drag at {ends[0]}";
             Vector3 start = ScreenPoint(from), end = ScreenPoint(to);
             Input.mousePosition = start;
-            Input.mouseHeld = true;
             target.SendMessage("OnMouseDown");
             Engine.Step();
             const int steps = 10;
@@ -179,7 +178,6 @@ namespace Player
                 Engine.Step();
             }
             if (target) target.SendMessage("OnMouseUp");
-            Input.mouseHeld = false;
             Engine.Step();
             return $"dragged {target.name} to {ends[1]}";
         }
@@ -204,7 +202,6 @@ namespace Player
             var handler = Handler<IPointerDownHandler>(go);
             if (handler == null) return $"nothing at {path} takes a press";
             Input.mousePosition = ScreenPoint(go);
-            Input.mouseHeld = true;
             pressed = ((Component)handler).gameObject;
             Engine.Guard(() => handler.OnPointerDown(Pointer()));
             Engine.Step();
@@ -220,7 +217,6 @@ namespace Player
 
         string Release()
         {
-            Input.mouseHeld = false;
             var handler = pressed ? Handler<IPointerUpHandler>(pressed) : null;
             pressed = null;
             if (handler != null) Engine.Guard(() => handler.OnPointerUp(Pointer()));

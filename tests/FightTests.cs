@@ -66,7 +66,7 @@ namespace Tests
                 field = Bricks.Where(b => b.transform.position.y <= BrickGenerate.Instance.TopPos.position.y).ToArray();
                 balls = GameObject.Find("BallParent").transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
                 game.Do("wait 0.016");
-                loudest = Mathf.Max(loudest, alarm.color.a);
+                loudest = System.Math.Max(loudest, alarm.color.a);
                 if (field.All(b => !b)) break;
             }
             Assert.True(loudest > 0.2f);

@@ -55,7 +55,6 @@ namespace Player.Scenes
         {
             var img = Image(name, parent, x, y, w, h, active, true);
             var b = img.gameObject.AddComponent<Button>();
-            b.targetGraphic = img;
             if (target != null) b.onClick.AddPersistentListener(target, method, argument);
             return b;
         }

@@ -15,11 +15,10 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InBack, OutBack }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { OutQuad, Linear, InBack, OutBack }
+    public enum LoopType { Restart, Yoyo }
+    public enum PathType { Linear }
+    public enum PathMode { Sidescroller2D }
 
     public class Tween
     {
@@ -30,15 +29,6 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete;
-
-        public bool IsActive() => !killed;
-
-        public void Kill(bool complete = false)
-        {
-            if (killed) return;
-            if (complete) Finish();
-            killed = true;
-        }
 
         internal virtual void Begin() { }
         internal virtual void Apply(float t) { }
@@ -85,7 +75,6 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
                 case Ease.InBack: return c3 * t * t * t - c1 * t * t;
                 case Ease.OutBack: { float u = t - 1; return 1 + c3 * u * u * u + c1 * u * u; }
                 default: return 1 - (1 - t) * (1 - t);
@@ -217,8 +206,6 @@ namespace DG.Tweening
                 if (!tw.Advance(tw.unscaled ? unscaled : scaled)) tw.killed = true;
             tweens.RemoveAll(x => x.killed);
         }
-
-        public static int ActiveCount => tweens.Count(x => !x.killed);
     }
 
     public static class TweenSettingsExtensions
@@ -263,10 +250,10 @@ namespace DG.Tweening
             F(t, () => t.localPosition.y, y => t.localPosition = new Vector3(t.localPosition.x, y, t.localPosition.z), end, d);
 
         /// <summary>The fast way round, never beyond 360 degrees (DOTween's default mode).</summary>
-        public static Tweener DORotate(this Transform t, Vector3 end, float d, RotateMode mode = RotateMode.Fast) =>
+        public static Tweener DORotate(this Transform t, Vector3 end, float d) =>
             Rot(t, () => t.rotation, q => t.rotation = q, end, d);
 
-        public static Tweener DOLocalRotate(this Transform t, Vector3 end, float d, RotateMode mode = RotateMode.Fast) =>
+        public static Tweener DOLocalRotate(this Transform t, Vector3 end, float d) =>
             Rot(t, () => t.localRotation, q => t.localRotation = q, end, d);
 
         public static Tweener DOPunchScale(this Transform t, Vector3 punch, float d, int vibrato = 10, float elasticity = 1) =>
@@ -275,10 +262,10 @@ namespace DG.Tweening
         public static Tweener DOPunchRotation(this Transform t, Vector3 punch, float d, int vibrato = 10, float elasticity = 1) =>
             TweenManager.Add(new PunchTweener(t, () => t.localEulerAngles, v => t.localRotation = Quaternion.Euler(v), punch, d, vibrato, elasticity));
 
-        public static Tweener DOPath(this Transform t, Vector3[] path, float d, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D) =>
+        public static Tweener DOPath(this Transform t, Vector3[] path, float d, PathType pathType, PathMode pathMode) =>
             TweenManager.Add(new PathTweener(t, path, d));
 
-        public static int DOKill(this Transform t, bool complete = false) => TweenManager.Kill(t);
+        public static int DOKill(this Transform t) => TweenManager.Kill(t);
 
         public static Tweener DOFade(this Graphic g, float end, float d) =>
             F(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), end, d);
@@ -286,8 +273,6 @@ namespace DG.Tweening
         public static Tweener DOColor(this Graphic g, Color end, float d) => C(g, () => g.color, c => g.color = c, end, d);
 
         public static Tweener DOColor(this SpriteRenderer s, Color end, float d) => C(s, () => s.color, c => s.color = c, end, d);
-
-        public static int DOKill(this Graphic g, bool complete = false) => TweenManager.Kill(g);
     }
 }
 

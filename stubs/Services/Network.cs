@@ -20,15 +20,14 @@ namespace UnityEngine
         /// <summary>Host name to "127.0.0.1:port": where a request for that host really goes.</summary>
         public static readonly Dictionary<string, string> Redirect = new Dictionary<string, string>();
 
-        public string url { get; }
         public string text { get; } = "";
         public string error { get; }
-        public bool isDone => true;
+
+        /// <summary>The request was made when the object was created, so it never keeps a coroutine waiting.</summary>
         public override bool keepWaiting => false;
 
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 var uri = new UriBuilder(url);

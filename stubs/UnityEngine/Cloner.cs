@@ -15,7 +15,7 @@ namespace UnityStandIn
     {
         static readonly Assembly engineAssembly = typeof(Cloner).Assembly;
 
-        internal static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static T Instantiate<T>(T original, Transform parent, Vector3? position, Quaternion? rotation)
             where T : UnityEngine.Object
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -28,7 +28,7 @@ namespace UnityStandIn
                 if (pair.Key is Component src && src is not Transform) CopyFields(src, (Component)pair.Value, map);
 
             Engine.AddRoot(clone);
-            if (parent is not null) clone._transform.SetParent(parent, worldPositionStays);
+            if (parent is not null) clone._transform.SetParent(parent, false);
             if (position.HasValue) clone._transform.position = position.Value;
             if (rotation.HasValue) clone._transform.rotation = rotation.Value;
             if (!clone.IsAsset) Engine.Activate(clone);

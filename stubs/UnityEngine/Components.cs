@@ -83,11 +83,8 @@ namespace UnityEngine
         public Mesh mesh;
     }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
     public struct CharacterInfo
     {
-        public int index;
         public int minX, maxX, minY, maxY, advance;
         public Vector2 uvTopLeft, uvTopRight, uvBottomRight, uvBottomLeft;
     }
@@ -118,7 +115,7 @@ namespace UnityEngine
 
         public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname, size);
 
-        public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal)
+        public void RequestCharactersInTexture(string characters)
         {
             bool added = false;
             foreach (char c in characters)
@@ -126,12 +123,11 @@ namespace UnityEngine
             if (added) rebuilt?.Invoke(this);
         }
 
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
+        public bool GetCharacterInfo(char ch, out CharacterInfo info)
         {
             info = default;
             if (!cells.TryGetValue(ch, out int cell)) return false;
             int width = Wide(ch) ? this.size : this.size / 2;
-            info.index = ch;
             info.advance = width;
             info.minX = 0;
             info.maxX = char.IsWhiteSpace(ch) ? 0 : width;

@@ -294,9 +294,6 @@ namespace UnityStandIn
         internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat) =>
             invokes.Add(new InvokeCall { owner = owner, method = method, at = time + delay, repeat = repeat });
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())

@@ -9,7 +9,7 @@ using UnityStandIn;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { None = 0, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -22,8 +22,6 @@ namespace UnityEngine
         public virtual string name { get => _name; set => _name = value; }
 
         internal virtual bool Alive => !destroyed;
-
-        public int GetInstanceID() => id;
 
         public static bool operator ==(Object a, Object b)
         {
@@ -48,19 +46,16 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, false, null, null);
+        public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, null, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            Cloner.Instantiate(original, parent, false, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+            Cloner.Instantiate(original, parent, null, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Cloner.Instantiate(original, null, false, position, rotation);
+            Cloner.Instantiate(original, null, position, rotation);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Cloner.Instantiate(original, parent, false, position, rotation);
+            Cloner.Instantiate(original, parent, position, rotation);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
@@ -77,8 +72,6 @@ namespace UnityEngine
         internal bool assetRoot;
         internal bool dontDestroy;
         string _tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
 
@@ -99,7 +92,6 @@ namespace UnityEngine
         public Transform transform => _transform;
         public GameObject gameObject => this;
         public string tag { get => _tag; set => _tag = value; }
-        public bool CompareTag(string t) => _tag == t;
         public bool activeSelf => activeSelf_;
         public bool activeInHierarchy =>
             activeSelf_ && (_transform._parent is null || _transform._parent._go.activeInHierarchy);
@@ -115,26 +107,23 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+        /// <summary>On this object or its children, active ones only.</summary>
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T GetComponentInChildren<T>(bool includeInactive) =>
-            GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            Collect(this, includeInactive, list);
+            Collect(this, list);
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject g, bool includeInactive, List<T> list)
+        static void Collect<T>(GameObject g, List<T> list)
         {
-            if (!includeInactive && !g.activeInHierarchy) return;
+            if (!g.activeInHierarchy) return;
             list.AddRange(g.components.OfType<T>());
-            foreach (var c in g._transform.children.ToArray()) Collect(c._go, includeInactive, list);
+            foreach (var c in g._transform.children.ToArray()) Collect(c._go, list);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -170,8 +159,6 @@ namespace UnityEngine
             Engine.SceneObjects().Where(g => g._tag == tag && g.activeInHierarchy).ToArray();
 
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
     }
 
     public class Component : Object
@@ -185,15 +172,11 @@ namespace UnityEngine
         public Transform transform => _go._transform;
         public string tag { get => _go.tag; set => _go.tag = value; }
         public override string name { get => _go is null ? base.name : _go.name; set { if (_go is null) base.name = value; else _go.name = value; } }
-        public bool CompareTag(string t) => _go.CompareTag(t);
 
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type t) => _go.GetComponent(t);
         public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => _go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => _go.SendMessage(methodName, value);
+        public T[] GetComponentsInChildren<T>() => _go.GetComponentsInChildren<T>();
 
         /// <summary>Called by the engine when the component's object becomes active in the scene.</summary>
         internal virtual void Activated() { }
@@ -213,8 +196,6 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled => _enabled && _go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -235,13 +216,9 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.method == methodName);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => ReferenceEquals(c.root, routine));
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => ReferenceEquals(c, routine));
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -24,7 +24,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
 
@@ -35,7 +34,7 @@ namespace UnityEngine
             _ => false,
         };
 
-        internal Vector2 Center => transform.TransformPoint(offset);
+        internal Vector2 Center => transform.position;
 
         internal Vector2 Scale
         {
@@ -58,10 +57,8 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 }
 
@@ -123,8 +120,8 @@ namespace UnityStandIn
                         var n = ReferenceEquals(moving, a.body) ? -normal : normal;
                         float along = Vector2.Dot(moving.velocity, n);
                         if (along < 0) moving.velocity -= 2 * along * n;
-                        Send(a.collider, "OnCollisionEnter2D", new Collision2D { collider = b.collider, otherCollider = a.collider });
-                        Send(b.collider, "OnCollisionEnter2D", new Collision2D { collider = a.collider, otherCollider = b.collider });
+                        Send(a.collider, "OnCollisionEnter2D", new Collision2D { collider = b.collider });
+                        Send(b.collider, "OnCollisionEnter2D", new Collision2D { collider = a.collider });
                     }
                 }
             touching.Clear();

@@ -14,11 +14,6 @@ namespace UnityEngine
         static float scale = 1;
         public static float timeScale { get => scale; set => scale = Math.Max(0, value); }
         public static float deltaTime => Engine.deltaTime;
-        public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
-        public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.unscaledTime;
-        public static float realtimeSinceStartup => (float)Engine.unscaledTime;
-        public static int frameCount => Engine.FrameCount;
     }
 
     public enum KeyCode
@@ -32,10 +27,8 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; set; }
-        public static bool mouseHeld { get; set; }
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
 
         /// <summary>The key reads as pressed during the next frame.</summary>
         public static void PressKey(KeyCode key) => down.Add(key);
@@ -46,7 +39,6 @@ namespace UnityEngine
         {
             down.Clear();
             mousePosition = Vector3.zero;
-            mouseHeld = false;
         }
     }
 
@@ -57,9 +49,9 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40 }
 
-    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -69,13 +61,11 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Log(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Engine.Log("[warning] " + message);
         public static void LogError(object message) => Engine.Log("[error] " + message);
 
         public static void LogException(Exception e)
@@ -137,7 +127,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value ?? "";
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
     }
 
@@ -150,7 +139,6 @@ namespace UnityEngine
     /// <summary>An orthographic camera; the screen is 1080x1920 pixels.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public static Camera main =>

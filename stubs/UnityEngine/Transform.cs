@@ -40,19 +40,15 @@ namespace UnityEngine
             set => rotation = Quaternion.FromToRotation(Vector3.up, value);
         }
 
-        public Vector3 right => rotation * Vector3.right;
-
         public Vector3 lossyScale => _parent is null ? ls : Vector3.Scale(_parent.lossyScale, ls);
 
-        public Transform parent { get => _parent; set => SetParent(value, true); }
+        public Transform parent => _parent;
 
         public Transform root => _parent is null ? this : _parent.root;
 
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
-
-        public int GetSiblingIndex() => _parent is null ? 0 : _parent.children.IndexOf(this);
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -90,8 +86,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
         /// <summary>Direct children by name, inactive ones too; "a/b" walks down.</summary>
         public Transform Find(string path)
         {
@@ -103,8 +97,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public bool IsChildOf(Transform other) => ReferenceEquals(this, other) || (_parent is not null && _parent.IsChildOf(other));
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }

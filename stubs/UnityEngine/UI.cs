@@ -56,7 +56,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         /// <summary>Scene-wired listeners first, then the ones added at run time.</summary>
         public void Invoke()
@@ -71,7 +70,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 
         public void Invoke(T0 arg)
         {
@@ -109,8 +107,6 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-        public bool IsInteractable() => interactable;
     }
 
     public class Button : Selectable
@@ -122,13 +118,12 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float min, max = 1, current;
+        float max = 1, current;
 
-        public float minValue { get => min; set { min = value; current = Mathf.Clamp(current, min, max); } }
-        public float maxValue { get => max; set { max = value; current = Mathf.Clamp(current, min, max); } }
+        public float maxValue { get => max; set { max = value; current = Mathf.Clamp(current, 0, max); } }
 
-        /// <summary>Clamped to [minValue, maxValue].</summary>
-        public float value { get => current; set => current = Mathf.Clamp(value, min, max); }
+        /// <summary>Clamped to [0, maxValue].</summary>
+        public float value { get => current; set => current = Mathf.Clamp(value, 0, max); }
     }
 
     public class InputField : Selectable
@@ -136,9 +131,9 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    public class GraphicRaycaster : BaseRaycaster
+    public class GraphicRaycaster : Behaviour
     {
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             var cam = Camera.main;
             if (!cam) return;
@@ -146,7 +141,7 @@ namespace UnityEngine.UI
             var hits = GetComponentsInChildren<Graphic>()
                 .Where(g => g.enabled && g.raycastTarget && g.rectTransform && g.rectTransform.Contains(world))
                 .Reverse()
-                .Select(g => new RaycastResult { gameObject = g.gameObject, module = this, screenPosition = eventData.position });
+                .Select(g => new RaycastResult { gameObject = g.gameObject });
             resultAppendList.AddRange(hits);
         }
     }
@@ -165,30 +160,17 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position;
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public BaseRaycaster module;
-        public Vector2 screenPosition;
-    }
-
-    public abstract class BaseRaycaster : Behaviour
-    {
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
 }
