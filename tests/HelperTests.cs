@@ -8,36 +8,23 @@ namespace Tests
     public class ConversionTests
     {
         [Theory]
-        [InlineData(0f, "")]
-        [InlineData(999f, "999")]
-        [InlineData(4096f, "4,096")]
-        [InlineData(1048576f, "1,048K")]
-        [InlineData(1073741824f, "1,073M")]
-        [InlineData(1099511627776f, "1,099B")]
-        [InlineData(1125899906842624f, "1,125T")]
-        [InlineData(1.1529215e18f, "1,152P")]
-        [InlineData(1.1805916e21f, "1,180E")]
-        [InlineData(1.2089258e24f, "1,208Z")]
-        [InlineData(1.2379400e27f, "1,237Y")]
-        [InlineData(1.2676506e30f, "")]
-        public void StringUnitKeepsFourDigitsAndAUnit(float value, string shown) =>
-            Assert.Equal(shown, Conversion.StringUnit(value));
-
-        [Theory]
-        [InlineData(0f, "")]
-        [InlineData(999f, "999")]
-        [InlineData(4096f, "4K")]
-        [InlineData(1048576f, "1M")]
-        [InlineData(1073741824f, "1B")]
-        [InlineData(1099511627776f, "1T")]
-        [InlineData(1125899906842624f, "1P")]
-        [InlineData(1.1529215e18f, "1E")]
-        [InlineData(1.1805916e21f, "1Z")]
-        [InlineData(1.2089258e24f, "1Y")]
-        [InlineData(1.2379400e27f, "1aa")]
-        [InlineData(1.2676506e30f, "")]
-        public void StringUnitBrickKeepsTheLeadingDigitsAndAUnit(float value, string shown) =>
-            Assert.Equal(shown, Conversion.StringUnitBrick(value));
+        [InlineData(0f, "", "")]
+        [InlineData(999f, "999", "999")]
+        [InlineData(4096f, "4,096", "4K")]
+        [InlineData(1048576f, "1,048K", "1M")]
+        [InlineData(1073741824f, "1,073M", "1B")]
+        [InlineData(1099511627776f, "1,099B", "1T")]
+        [InlineData(1125899906842624f, "1,125T", "1P")]
+        [InlineData(1.1529215e18f, "1,152P", "1E")]
+        [InlineData(1.1805916e21f, "1,180E", "1Z")]
+        [InlineData(1.2089258e24f, "1,208Z", "1Y")]
+        [InlineData(1.2379400e27f, "1,237Y", "1aa")]
+        [InlineData(1.2676506e30f, "", "")]
+        public void EachUnitRangeIsShownWithItsUnit(float value, string unit, string brick)
+        {
+            Assert.Equal(unit, Conversion.StringUnit(value));
+            Assert.Equal(brick, Conversion.StringUnitBrick(value));
+        }
 
         [Fact]
         public void TheBigNumberStringArithmetic()
