@@ -39,6 +39,7 @@ namespace Player.Scenes
             Button("home", ui.transform, challenge, nameof(Challenge.OnHomeBtn), -440, 880, 120, 100);
             var levels = Rect("levels", ui.transform, 0, 0, 1000, 1500);
             challenge.challenges = new GameObject[Levels];
+            GameObject square = Prefabs.Brick("brickSquare", true), star = Prefabs.Brick("brickStar", true), ball = Prefabs.Ball();
             for (int lv = 1; lv <= Levels; lv++)
             {
                 var entry = Button("lv" + lv, levels, null, null, -400 + (lv - 1) % 5 * 200, 650 - (lv - 1) / 5 * 150, 150, 120);
@@ -48,7 +49,7 @@ namespace Player.Scenes
                 level.unlock = Image("lock", entry.transform, 0, 0, 150, 120, false).gameObject;
                 level.owner = Go("passed", entry.transform, false);
                 level.ownerBtn = Button("done", level.owner.transform, null, null, 0, 0, 150, 120);
-                challenge.challenges[lv - 1] = Level(lv);
+                challenge.challenges[lv - 1] = Level(lv, square, star, ball);
             }
             challenge.mask = Image("mask", canvas, 0, 0, 1080, 1920);
             challenge.mask.color = Color.clear;
@@ -70,7 +71,7 @@ namespace Player.Scenes
         /// Level n: 1 + (n-1)/10 rows of 3 + (n-1)%5 bricks of health 1 + (n-1)/2, a star brick on
         /// every fifth level, moving down faster within each ten; the turret below them.
         /// </summary>
-        static GameObject Level(int n)
+        static GameObject Level(int n, GameObject square, GameObject star, GameObject ball)
         {
             var level = Asset("level" + n);
             level.transform.position = new Vector3(0, 0, 90);
@@ -78,8 +79,6 @@ namespace Player.Scenes
             var move = bricks.AddComponent<Move_Challenge>();
             move.brick = bricks.transform;
             move.speed = 0.08f + (n - 1) % 10 * 0.01f;
-            var square = Prefabs.Brick("brickSquare", true);
-            var star = Prefabs.Brick("brickStar", true);
             int rows = 1 + (n - 1) / 10, cols = 3 + (n - 1) % 5;
             for (int r = 0; r < rows; r++)
                 for (int c = 0; c < cols; c++)
@@ -96,7 +95,7 @@ namespace Player.Scenes
             turret.transform.localScale = Vector3.one * 0.7f;
             turret.AddComponent<SpriteRenderer>();
             var shoot = turret.AddComponent<ShootBall>();
-            shoot.ball = Prefabs.Ball();
+            shoot.ball = ball;
             shoot.shootSwitch = true;
             shoot.shootRate = 0.25f;
             turret.AddComponent<TankController_Cha>();
