@@ -70,7 +70,6 @@ namespace Tests
     {
         const string Pop = "CanvasTop/autoMergePop/panel";
 
-        static int Level(int slot) => Plantform.Instance.plantforms_go[slot].Find("RealTank").GetComponent<ShootBall>().fortLv;
 
         [Fact]
         public void StarsBuyThreeMinutesOfMergingEqualParkedTanks()
@@ -81,12 +80,12 @@ namespace Tests
             Assert.True(game.Active("CanvasTop/AutoMerge/cd"));
             Assert.Equal("03:00", game.Text("CanvasTop/AutoMerge/cd/text"));
             game.Do("wait 1.5");
-            Assert.Equal(2, Level(0));
+            Assert.Equal(2, Game.Level(0));
             Assert.False(Plantform.Instance.plantforms_go[1]);
             game.Do("wait 1.5");
-            Assert.Equal(3, Level(0));
+            Assert.Equal(3, Game.Level(0));
             Assert.False(Plantform.Instance.plantforms_go[2]);
-            Assert.Equal(5, Level(4));
+            Assert.Equal(5, Game.Level(4));
         }
 
         [Fact]

@@ -18,7 +18,6 @@ namespace Tests
             return game;
         }
 
-        static GameObject[] Bricks => GameObject.FindGameObjectsWithTag("Brick");
 
         [Fact]
         public void ThePlayButtonSavesTheTimersAndLoadsTheChallenge()
@@ -93,8 +92,8 @@ namespace Tests
             game.Do("click " + List + "/lv1", "wait 0.5");
             var turret = GameObject.FindGameObjectWithTag("fort").transform;
             game.Do("press Canvas/aim");
-            for (int i = 1; i <= 3 && Bricks.Length > 0; i++)
-                foreach (var brick in Bricks.Where(b => b.transform.position.x != 0))
+            for (int i = 1; i <= 3 && Game.Bricks.Length > 0; i++)
+                foreach (var brick in Game.Bricks.Where(b => b.transform.position.x != 0))
                     if (brick) game.Do("point level1(Clone)/bricks/" + brick.name + "#1", "wait 2");
             Assert.True(turret.up.x != 0);
             game.Do("release", "wait 1");
@@ -132,7 +131,7 @@ namespace Tests
         {
             var game = ToChallenge();
             game.Do("click " + List + "/lv1", "wait 0.5");
-            foreach (var b in Bricks.Where(b => b.transform.position.x != 0)) Object.Destroy(b);
+            foreach (var b in Game.Bricks.Where(b => b.transform.position.x != 0)) Object.Destroy(b);
             game.Do("wait 2", "click Canvas/PassPop(Clone)/double", "wait 2");
             Assert.Equal(20, PlayerPrefs.GetInt("star"));
             Assert.Equal(2, PlayerPrefs.GetInt("maxUnLockLv"));

@@ -7,14 +7,13 @@ namespace Tests
 {
     public class FightTests
     {
-        static GameObject[] Bricks => GameObject.FindGameObjectsWithTag("Brick");
 
         [Fact]
         public void PlatformTanksShootBricksWhosePayoutsFillGoldAndTheLeagueBar()
         {
             var game = new Game(Game.Played(("plantform11", 1)));
             game.Do("wait 0.2");
-            var health = Bricks.ToDictionary(b => b, b => b.GetComponent<Brick>().healthInt);
+            var health = Game.Bricks.ToDictionary(b => b, b => b.GetComponent<Brick>().healthInt);
             game.Do("wait 4");
             Assert.Contains(health.Keys, b => b && b.GetComponent<Brick>().healthInt < health[b]
                 && b.transform.Find("health").GetComponent<TextMesh>().text == Conversion.StringUnitBrick(b.GetComponent<Brick>().healthInt));
@@ -29,7 +28,7 @@ namespace Tests
         {
             var game = new Game(Game.Played(("plantform11", 6)));
             game.Do("wait 0.2");
-            foreach (var b in Bricks) Object.Destroy(b);
+            foreach (var b in Game.Bricks) Object.Destroy(b);
             var star = Object.Instantiate(BrickGenerate.Instance.bricks[2], BrickGenerate.Instance.parent);
             star.GetComponent<Brick>().healthInt = 1;
             star.transform.position = new Vector3(0, 0.5f, 90);
@@ -47,10 +46,10 @@ namespace Tests
             Assert.Equal(0, BrickGenerate.Instance.parent.position.y, 3);
 
             game = new Game(Game.Played());
-            int before = Bricks.Length;
+            int before = Game.Bricks.Length;
             game.Do("wait 4.1");
             Assert.InRange(BrickGenerate.Instance.parent.position.y, -1.5f, -1.35f);
-            Assert.True(Bricks.Length > before);
+            Assert.True(Game.Bricks.Length > before);
         }
 
         [Fact]
@@ -63,7 +62,7 @@ namespace Tests
             GameObject[] field = null, balls = null;
             for (int frame = 0; frame < 1200; frame++)
             {
-                field = Bricks.Where(b => b.transform.position.y <= BrickGenerate.Instance.TopPos.position.y).ToArray();
+                field = Game.Bricks.Where(b => b.transform.position.y <= BrickGenerate.Instance.TopPos.position.y).ToArray();
                 balls = GameObject.Find("BallParent").transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
                 game.Do("wait 0.016");
                 loudest = System.Math.Max(loudest, alarm.color.a);

@@ -93,6 +93,11 @@ namespace Tests
 
         public static float Gold => float.Parse(PlayerPrefs.GetString("Gold", "1000"));
 
+        /// <summary>The level of the tank in a slot.</summary>
+        public static int Level(int slot) => Plantform.Instance.plantforms_go[slot].Find("RealTank").GetComponent<ShootBall>().fortLv;
+
+        public static GameObject[] Bricks => GameObject.FindGameObjectsWithTag("Brick");
+
         public string Text(string path) =>
             Find(path).GetComponent<UnityEngine.UI.Text>()?.text ?? Find(path).GetComponent<TextMesh>().text;
 

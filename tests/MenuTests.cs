@@ -88,14 +88,13 @@ namespace Tests
 
     public class KeyTests
     {
-        static GameObject[] Bricks => GameObject.FindGameObjectsWithTag("Brick");
 
         [Fact]
         public void TheAKeyBlastsAtMostOnceASecond()
         {
             var game = new Game(Game.Played());
             game.Do("wait 0.2", "key A");
-            Assert.Empty(Bricks);
+            Assert.Empty(Game.Bricks);
             var row = Object.Instantiate(BrickGenerate.Instance.bricks[0], BrickGenerate.Instance.parent);
             game.Do("key A");
             Assert.True(row);

@@ -9,7 +9,6 @@ namespace Tests
     {
         const string Buy = "CanvasTop/ShootShop/buy";
 
-        static int Level(int slot) => Plantform.Instance.plantforms_go[slot].Find("RealTank").GetComponent<ShootBall>().fortLv;
 
         [Fact]
         public void BuyingChargesTheShownPricePlacesALevelOneTankAndRaisesThePrice()
@@ -19,11 +18,11 @@ namespace Tests
             Assert.Equal("100", game.Text(Buy + "/price"));
             game.Do("click " + Buy, "wait 0.5");
             Assert.Equal(900, Game.Gold, 3);
-            Assert.Equal(1, Level(0));
+            Assert.Equal(1, Game.Level(0));
             Assert.Equal("107", game.Text(Buy + "/price"));
             game.Do("click " + Buy, "wait 0.5");
             Assert.Equal(793, Game.Gold, 3);
-            Assert.Equal(1, Level(1));
+            Assert.Equal(1, Game.Level(1));
         }
 
         [Fact]
@@ -33,7 +32,7 @@ namespace Tests
             game.Do("wait 0.5");
             Assert.Equal("1,500", game.Text(Buy + "/price"));
             game.Do("click " + Buy, "wait 0.5");
-            Assert.Equal(2, Level(0));
+            Assert.Equal(2, Game.Level(0));
             Assert.Equal(500, Game.Gold, 3);
             Assert.Equal("1,763", game.Text(Buy + "/price"));
         }
@@ -69,7 +68,6 @@ namespace Tests
         const string Rows = "CanvasTop/shop/fortView/content";
 
         static string Row(int level) => $"{Rows}/fort(Clone)#{level}";
-        static int Level(int slot) => Plantform.Instance.plantforms_go[slot].Find("RealTank").GetComponent<ShootBall>().fortLv;
 
         [Fact]
         public void TheShopPausesAndSellsByGoldStarsAndAds()
@@ -86,16 +84,16 @@ namespace Tests
             Assert.Equal("$100", game.Text(Row(1) + "/button/price"));
 
             game.Do("click " + Row(1) + "/button", "wait 0.5");
-            Assert.Equal(1, Level(0));
+            Assert.Equal(1, Game.Level(0));
             Assert.Equal(99900, Game.Gold, 1);
             Assert.Equal("$107", game.Text(Row(1) + "/button/price"));
 
             game.Do("click " + Row(9) + "/StarBtn", "wait 0.5");
-            Assert.Equal(9, Level(1));
+            Assert.Equal(9, Game.Level(1));
             Assert.Equal(15, PlayerPrefs.GetInt("star"));
 
             game.Do("click " + Row(8) + "/AdBtn", "wait 2");
-            Assert.Equal(8, Level(2));
+            Assert.Equal(8, Game.Level(2));
             Assert.False(game.Active("CanvasTop/shop"));
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(0, PlayerPrefs.GetInt("FreeBuy"));
@@ -109,7 +107,7 @@ namespace Tests
             Assert.True(game.Active("CanvasTop/fortLevelUpPop"));
             Assert.Equal(0, PlayerPrefs.GetInt("FortLevelUp"));
             game.Do("click CanvasTop/fortLevelUpPop/ad", "wait 2");
-            Assert.Equal(6, Level(0));
+            Assert.Equal(6, Game.Level(0));
             Assert.False(game.Active("CanvasTop/shop"));
         }
 
@@ -118,7 +116,7 @@ namespace Tests
         {
             var game = new Game(Game.Played(("maxFortLv", 12), ("Gold", "1000000"), ("FortLevelUp", 10)));
             game.Do("wait 1", "click CanvasTop/shopBtn", "click " + Row(4) + "/button", "click CanvasTop/fortLevelUpPop/close", "wait 0.5");
-            Assert.Equal(4, Level(0));
+            Assert.Equal(4, Game.Level(0));
             Assert.Equal(1, PlayerPrefs.GetInt("buyTimes3"));
             game.Do("click CanvasTop/shop/back");
             Assert.False(game.Active("CanvasTop/shop"));
