@@ -207,8 +207,8 @@ public class Conversion : MonoBehaviour {
             }
         }
         int Point = 0;
-        // Skips leading zero cells.
-        while (C[Point] == 0) { Point++; }
+        // Skips leading zero cells, up to the last digit of the integer part.
+        while (Point < AL + BL - A_Place - 1 && C[Point] == 0) { Point++; }
         char[] Cchar = new char[AL + BL + 2];
         string s;
         for (int i = Point, p = 0, count = 0; i < AL + BL; i++, p++, count++)

@@ -32,6 +32,8 @@ namespace Tests
             Assert.Equal("56088", Conversion.StringMultWithDot("123", "456"));
             Assert.Equal("3", Conversion.StringMultWithDot("1.5", "2"));
             Assert.Equal("5", Conversion.StringMultWithDot("12.5", "0.4"));
+            Assert.Equal("0", Conversion.StringMultWithDot("0.5", "0.5"));
+            Assert.Equal("0", Conversion.StringMultWithDot("0", "5"));
             Assert.Equal("99999999999999999999", Conversion.StringSub("100000000000000000000", "1"));
             Assert.Equal("-1", Conversion.StringSub("1", "2"));
             Assert.Equal("15241578753238836527968299765279684", Conversion.StringMultNoDot("123456789012345678", "123456789012345678"));
