@@ -70,11 +70,11 @@ namespace Tests
             for (int i = 0; i < 400 && !game.Active(Suggest); i++) game.Do("wait 0.5");
             Assert.True(game.Active(Suggest + "/downgradeTip"));
             Assert.True(game.Active(Suggest + "/downgradeGuide"));
-            Assert.True(game.Active("CanvasTop/guide"));
+            Assert.True(game.Active("CanvasTop/highlight/guide"));
             game.Do("click " + Suggest + "/downgradeGuide", "wait 3");
             Assert.Equal(1, PlayerPrefs.GetInt("league"));
             Assert.Equal(1, PlayerPrefs.GetInt("DowngradeGuide"));
-            Assert.False(game.Active("CanvasTop/guide"));
+            Assert.False(game.Active("CanvasTop/highlight/guide"));
             Assert.Equal("bronze3", game.Text("CanvasTop/League/name"));
         }
 

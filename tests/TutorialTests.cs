@@ -12,10 +12,10 @@ namespace Tests
         {
             var game = new Game();
             game.Do("wait 1");
-            Assert.True(game.Active("CanvasTop/guide"));
+            Assert.True(game.Active("CanvasTop/highlight/guide"));
             Assert.True(game.Active(Guides + "/buyFinger"));
             Assert.Same(GuideManager.Instance.buyRect, Guide.Instance._target);
-            Assert.Equal(GuideManager.Instance.buyRect.position, game.Find("CanvasTop/guide").transform.position);
+            Assert.Equal(GuideManager.Instance.buyRect.position, game.Find("CanvasTop/highlight/guide").transform.position);
             Assert.Equal(0, BrickGenerate.Instance.parent.position.y);
 
             game.Do("click CanvasTop/ShootShop/buy", "wait 0.3");
@@ -32,7 +32,7 @@ namespace Tests
 
             game.Do("wait 2.5", "click CanvasTop/MergePop(Clone)/close/back", "wait 0.5", "drag Canvas/plantform0 Canvas/plantform12", "wait 2");
             Assert.Equal(1, PlayerPrefs.GetInt("DeagGuide"));
-            Assert.False(game.Active("CanvasTop/guide"));
+            Assert.False(game.Active("CanvasTop/highlight/guide"));
             Assert.False(game.Active(Guides + "/dragFinger"));
             Assert.True(BrickGenerate.Instance.parent.position.y < -0.3f);
             Assert.False(game.Active("CanvasTop/levelMode/tip"));
@@ -47,6 +47,22 @@ namespace Tests
             game.Do("wait 1");
             Assert.True(game.Active(Guides + "/mergeFinger"));
             Assert.False(game.Active(Guides + "/buyFinger"));
+        }
+
+        [Fact]
+        public void ASaveBetweenMergeAndTheFirstDropShowsTheDragGuideAtTheNextDrag()
+        {
+            var prefs = Game.Played(("plantform0", 1), ("plantform1", 1));
+            prefs.Remove("DeagGuide");
+            var game = new Game(prefs);
+            game.Do("wait 1", "drag Canvas/plantform0 Canvas/plantform5", "wait 1");
+            Assert.True(game.Active(Guides + "/dragFinger"));
+            Assert.Same(GuideManager.Instance.dragRect, Guide.Instance._target);
+
+            game.Do("drag Canvas/plantform5 Canvas/plantform12", "wait 2");
+            Assert.Equal(1, PlayerPrefs.GetInt("DeagGuide"));
+            Assert.False(game.Active(Guides + "/dragFinger"));
+            Assert.True(BrickGenerate.Instance.parent.position.y < -0.3f);
         }
     }
 }

@@ -169,9 +169,9 @@ namespace Player.Scenes
             progress.nextLeague = Button("next", league.transform, progress, nameof(Progress.OnNextLeagueBtn), 380, -110, 200, 80, false).gameObject;
             SuggestPop(top, progress);
             var guideManager = Go("GuideManager", top).AddComponent<GuideManager>();
-            var guide = Image("guide", top, 0, 0, 200, 200, false).gameObject;
-            guide.AddComponent<Guide>();
-            progress.guide = guide;
+            // The highlight is active from the start, so Guide wakes even when Progress leaves its image off.
+            var highlight = Rect("highlight", top, 0, 0, 200, 200).gameObject.AddComponent<Guide>();
+            progress.guide = Image("guide", highlight.transform, 0, 0, 200, 200, false).gameObject;
             guideManager.buyRect = Rect("buyRect", Rect("buyAnchor", guideManager.transform, 0, -905), 0, 0, 300, 100);
             guideManager.mergeRect = Rect("mergeRect", Rect("mergeAnchor", guideManager.transform, -420, RowA), 0, 0, 190, 140);
             guideManager.dragRect = Rect("dragRect", Rect("dragAnchor", guideManager.transform, -300, -700), 0, 0, 190, 140);
