@@ -152,10 +152,25 @@ namespace Player
             if (button == null) return $"no button at {path}";
             if (!go.activeInHierarchy) return $"{path} is not active";
             if (!button.enabled || !button.interactable) return $"{path} is not interactable";
+            if (CoveredBy(button) is GameObject cover) return $"{path} is covered by {cover.name}";
             Input.mousePosition = ScreenPoint(go);
             Engine.Guard(() => button.onClick.Invoke());
             Engine.Step();
             return "clicked " + path;
+        }
+
+        /// <summary>
+        /// An overlay in the button (a lock, say) with a button of its own that takes a tap at the
+        /// button's place, as Unity's event system finds it: the first button upward from the
+        /// topmost raycast target there.
+        /// </summary>
+        static GameObject CoveredBy(Button button)
+        {
+            Vector3 at = button.transform.position;
+            var top = button.GetComponentsInChildren<Graphic>().LastOrDefault(g => g.enabled && g.raycastTarget && g.rectTransform
+                && g.rectTransform.rect.Contains(g.transform.InverseTransformPoint(at)));
+            var handler = top ? Handler<Button>(top.gameObject) : null;
+            return handler != null && handler != button ? handler.gameObject : null;
         }
 
         string Drag(string args)

@@ -152,6 +152,12 @@ namespace Tests
             Assert.Equal(gold - 92000, Game.Gold, 1);
             Assert.False(game.Find(Cards + "/down2").GetComponent<UnityEngine.UI.Button>().interactable);
 
+            Assert.Equal(Cards + "/up3 is covered by lock", game.Do("click " + Cards + "/up3"));
+            Assert.Equal(Cards + "/down1 is covered by owned", game.Do("click " + Cards + "/down1"));
+            game.Do("wait 0.2");
+            Assert.Equal((2, 2), (PlayerPrefs.GetInt("upLevel"), PlayerPrefs.GetInt("downLevel")));
+            Assert.Equal(gold - 92000, Game.Gold, 1);
+
             game.Do("click CanvasTop/shop/back", "wait 1");
             Assert.Equal("95", game.Text("CanvasTop/ShootShop/buy/price"));
             var balls = GameObject.Find("BallParent").transform;

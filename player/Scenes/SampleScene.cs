@@ -270,13 +270,21 @@ namespace Player.Scenes
             {
                 shop.upBtns[i] = Button("up" + (i + 1), view, null, null, -250, 600 - i * 140);
                 shop.upTexts[i] = Text("price", shop.upBtns[i].transform);
-                shop.upLocks[i] = Image("lock", shop.upBtns[i].transform, 0, 0, 200, 90, false).gameObject;
-                shop.upOwners[i] = Text("owned", shop.upBtns[i].transform, "Already owned", 0, 0, false).gameObject;
+                shop.upLocks[i] = Overlay(Image("lock", shop.upBtns[i].transform, 0, 0, 200, 90, false));
+                shop.upOwners[i] = Overlay(Text("owned", shop.upBtns[i].transform, "Already owned", 0, 0, false));
                 shop.downBtns[i] = Button("down" + (i + 1), view, null, null, 250, 600 - i * 140);
                 shop.downTexts[i] = Text("price", shop.downBtns[i].transform);
-                shop.downLocks[i] = Image("lock", shop.downBtns[i].transform, 0, 0, 200, 90, false).gameObject;
-                shop.downOwners[i] = Text("owned", shop.downBtns[i].transform, "Already owned", 0, 0, false).gameObject;
+                shop.downLocks[i] = Overlay(Image("lock", shop.downBtns[i].transform, 0, 0, 200, 90, false));
+                shop.downOwners[i] = Overlay(Text("owned", shop.downBtns[i].transform, "Already owned", 0, 0, false));
             }
+        }
+
+        /// <summary>A lock or owned overlay over a card: it takes the tap itself (a button that does nothing), so the card never gets it.</summary>
+        static GameObject Overlay(Graphic graphic)
+        {
+            graphic.raycastTarget = true;
+            graphic.gameObject.AddComponent<Button>();
+            return graphic.gameObject;
         }
 
         /// <summary>The slide-in banner of a boost (5x earnings or speed-up).</summary>
