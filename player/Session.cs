@@ -166,9 +166,7 @@ namespace Player
         /// </summary>
         static GameObject CoveredBy(Button button)
         {
-            Vector3 at = button.transform.position;
-            var top = button.GetComponentsInChildren<Graphic>().LastOrDefault(g => g.enabled && g.raycastTarget && g.rectTransform
-                && g.rectTransform.rect.Contains(g.transform.InverseTransformPoint(at)));
+            var top = Engine.RaycastTargets(button.gameObject, button.transform.position).FirstOrDefault();
             var handler = top ? Handler<Button>(top.gameObject) : null;
             return handler != null && handler != button ? handler.gameObject : null;
         }

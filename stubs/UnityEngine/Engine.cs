@@ -88,6 +88,12 @@ namespace UnityStandIn
                     yield return g;
         }
 
+        /// <summary>The raycast-target graphics in root and its children under a world point, topmost (latest in the hierarchy) first.</summary>
+        public static IEnumerable<UnityEngine.UI.Graphic> RaycastTargets(GameObject root, Vector3 world) =>
+            root.GetComponentsInChildren<UnityEngine.UI.Graphic>()
+                .Where(g => g.enabled && g.raycastTarget && g.rectTransform && g.rectTransform.Contains(world))
+                .Reverse();
+
         public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.destroyed).ToList();
 
         internal static List<GameObject> Subtree(GameObject g)

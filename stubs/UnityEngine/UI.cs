@@ -138,10 +138,7 @@ namespace UnityEngine.UI
             var cam = Camera.main;
             if (!cam) return;
             var world = cam.ScreenToWorldPoint(eventData.position);
-            var hits = GetComponentsInChildren<Graphic>()
-                .Where(g => g.enabled && g.raycastTarget && g.rectTransform && g.rectTransform.Contains(world))
-                .Reverse()
-                .Select(g => new RaycastResult { gameObject = g.gameObject });
+            var hits = Engine.RaycastTargets(gameObject, world).Select(g => new RaycastResult { gameObject = g.gameObject });
             resultAppendList.AddRange(hits);
         }
     }
