@@ -102,9 +102,10 @@ public class AutoMergePop : MonoBehaviour
 
     public void StartAutoMerge(int time)
     {
-        // Restarting stops the running countdown, so buying again resets the timer to the new time
-        // instead of stacking it.
+        // Restarting stops the running countdown and its merge loop, so buying again resets the
+        // timer to the new time instead of stacking it, and one loop merges.
         StopCoroutine("AutoMergeCD");
+        StopCoroutine("AutoMerge");
         StartCoroutine("AutoMergeCD",time);
     }
 

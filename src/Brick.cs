@@ -27,11 +27,14 @@ public class Brick : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D coll)
     {
+        // A brick already untagged below was destroyed and paid by an earlier hit in this frame.
+        if (gameObject.tag == "Untagged") return;
         float atk = coll.gameObject.GetComponent<BallAtk>().atk;
 
         healthInt -= atk;
-        // Hit animation only while health is still positive; otherwise the destroy effect plays.
-        if (Conversion.FloatCompare(healthInt, 0) && healthInt != 0)
+        // Hit animation only while health is 1 or more; otherwise the destroy effect plays, as the
+        // brick is removed below.
+        if (Conversion.FloatCompare(healthInt, 0) && healthInt >= 1)
         {
             // 碰撞塊動畫
             BrickAttacked();

@@ -27,11 +27,13 @@ public class Brick_Challenge : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D coll)
     {
+        // A block already untagged below was destroyed by an earlier hit in this frame.
+        if (gameObject.tag == "Untagged") return;
         float atk = coll.gameObject.GetComponent<BallAtk>().atk;
         healthInt -= atk;
-        // The non-zero check sends an exact zero to the destroyed branch, so a hit that lands on
-        // zero still counts as a kill.
-        if (Conversion.FloatCompare(healthInt,0)&& healthInt!=0)
+        // Health below 1 goes to the destroyed branch, as it removes the block below, so a hit
+        // that leaves zero or a fraction still counts as a kill.
+        if (Conversion.FloatCompare(healthInt,0)&& healthInt>=1)
         {
             BrickAttacked();
         }

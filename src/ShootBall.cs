@@ -66,9 +66,8 @@ public class ShootBall : MonoBehaviour
 
                     if (shootDouble)
                     {
-                        // The second bullet's BallAtk.atk is not set here, so it keeps the
-                        // prefab's value.
                         GameObject go2 = Instantiate(ball, generagePos2.position, Quaternion.identity, ballParent);
+                        go2.GetComponent<BallAtk>().atk = go.GetComponent<BallAtk>().atk;
                         go2.transform.localScale *= 1.25f;
                         Rigidbody2D goRig2 = go2.GetComponent<Rigidbody2D>();
                         goRig2.AddForce(transform.up * shootSpeed);

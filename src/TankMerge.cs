@@ -45,8 +45,8 @@ public class TankMerge :MonoBehaviour
     void OnMouseDrag()
     {
         // Dragging is ignored while the game is paused (timeScale 0), so pop-ups can stop turret
-        // moves.
-        if (!mouseCD || Time.timeScale == 0)
+        // moves, and while the turret is merging (state 2), whose press was refused.
+        if (!mouseCD || Time.timeScale == 0 || plantform.goState[plantformIndex] == 2)
             return;
         //响应实际地点坐标
         Vector3 trans = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -76,7 +76,7 @@ public class TankMerge :MonoBehaviour
     }
     void OnMouseUp()
     {
-        if (!mouseCD || Time.timeScale == 0)
+        if (!mouseCD || Time.timeScale == 0 || plantform.goState[plantformIndex] == 2)
             return;
 
         // The cooldown starts before any branch runs, so it also covers releases that end in

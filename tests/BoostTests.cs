@@ -89,6 +89,17 @@ namespace Tests
         }
 
         [Fact]
+        public void BuyingAgainWhileItRunsRestartsTheCountdownAndStillMergesOnceASecond()
+        {
+            var game = new Game(Game.Played(("star", 20), ("plantform0", 1), ("plantform1", 1), ("plantform2", 1), ("plantform3", 1)));
+            game.Do("wait 1", "click CanvasTop/AutoMerge/open", "click " + Pop + "/starBtn", "wait 0.5");
+            game.Do("click CanvasTop/AutoMerge/open", "click " + Pop + "/starBtn", "wait 0.9");
+            Assert.Equal(4, Plantform.Instance.plantforms_go.Count(t => t));
+            game.Do("wait 0.5");
+            Assert.Equal(3, Plantform.Instance.plantforms_go.Count(t => t));
+        }
+
+        [Fact]
         public void ItResumesAfterARestartLessTheTimeAwayAndNotOnceOver()
         {
             var game = new Game(Game.Played(("AutoMergeTime", 100), ("offlineTime", Game.Ago(0.5))));

@@ -109,6 +109,32 @@ namespace Tests
         }
 
         [Fact]
+        public void ABrickLeftUnderOneHealthOrHitTwiceInAFrameCountsOnceAndTheLastOnePasses()
+        {
+            var game = ToChallenge(("maxUnLockLv", 2));
+            game.Do("click " + List + "/lv2", "wait 0.5");
+            var bricks = Game.Bricks.OrderBy(b => b.transform.position.x).ToArray();
+            GameObject first = bricks[0], last = bricks[bricks.Length - 1];
+            foreach (var b in bricks.Skip(1).SkipLast(1)) Object.Destroy(b);
+            var ball = GameObject.FindGameObjectWithTag("fort").GetComponent<ShootBall>().ball;
+            for (int i = 0; i < 2; i++)
+            {
+                var shot = Object.Instantiate(ball, first.transform.position - new Vector3(0, 0.6f, 0), Quaternion.identity, GameObject.Find("BallParent").transform);
+                shot.GetComponent<BallAtk>().atk = 1;
+                shot.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 10);
+            }
+            game.Do("wait 1");
+            Assert.False(first);
+            Assert.True(last);
+            Assert.False(game.Exists("Canvas/PassPop(Clone)"));
+
+            last.transform.position = new Vector3(0, last.transform.position.y, last.transform.position.z);
+            game.Do("wait 3");
+            Assert.False(last);
+            Assert.True(game.Active("Canvas/PassPop(Clone)"));
+        }
+
+        [Fact]
         public void ABrickAtTheLineFailsTheLevelOnceAndHomeGoesBackSkippingTheOfflinePopup()
         {
             var game = ToChallenge();

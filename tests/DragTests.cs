@@ -42,6 +42,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ATankBeingMergedCantBeDraggedAway()
+        {
+            var game = new Game(Game.Played(("plantform0", 1), ("plantform1", 1), ("plantform2", 3)));
+            game.Do("wait 0.5", "drag Canvas/plantform0 Canvas/plantform1", "drag Canvas/plantform1 Canvas/plantform2", "wait 1");
+            Assert.Null(At(0));
+            Assert.Equal(2, Gun(1).fortLv);
+            Assert.Equal(3, Gun(2).fortLv);
+        }
+
+        [Fact]
         public void ADropOnNothingOrOnItsOwnSlotPutsTheTankBack()
         {
             var game = new Game(Game.Played(("plantform0", 1)));

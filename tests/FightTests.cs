@@ -24,6 +24,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ADoubleShotsSecondBallHitsAsHardAsTheFirst()
+        {
+            var game = new Game(Game.Played(("plantform11", 3), ("upLevel", 2)));
+            game.Do("wait 0.2");
+            var gun = Plantform.Instance.plantforms_go[11].Find("RealTank").GetComponent<ShootBall>();
+            gun.shootDouble = true;
+            game.Do("wait 0.6");
+            var balls = GameObject.Find("BallParent").GetComponentsInChildren<BallAtk>();
+            Assert.True(balls.Length >= 2);
+            Assert.All(balls, b => Assert.Equal(gun.shootAtack * ShopManager.Instance.upAddition[1], b.atk, 4));
+        }
+
+        [Fact]
         public void AStarBrickGivesAStar()
         {
             var game = new Game(Game.Played(("plantform11", 6)));
