@@ -127,5 +127,8 @@ public class CustomFontMeshGenerator : MonoBehaviour
         // The event is static; without unsubscribing it would keep calling this destroyed
         // component.
         Font.textureRebuilt -= OnFontTextureRebuilt;
+        // The mesh and the font are made in Awake; ExecuteInEditMode needs DestroyImmediate.
+        DestroyImmediate(mesh);
+        DestroyImmediate(font);
     }
 }

@@ -94,6 +94,8 @@ public class Eventt : MonoBehaviour
 
     public void DelayMove()
     {
+        // A later call replaces a pending start, so the flight starts once.
+        CancelInvoke("StartMove");
         Invoke("StartMove", 140);
     }
 }

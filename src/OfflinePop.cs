@@ -16,6 +16,10 @@ public class OfflinePop : MonoBehaviour
         {
             CloseBtn(starBtn);
         }
+        else
+        {
+            ShowBtn(starBtn);
+        }
     }
 
     /// <summary>
@@ -31,6 +35,18 @@ public class OfflinePop : MonoBehaviour
         if (trans.Find("number"))
         {
             trans.Find("number").GetComponent<Text>().color = new Color(1, 1, 1, 0.25f);
+        }
+    }
+
+    void ShowBtn(Transform trans)
+    {
+        trans.GetComponent<Button>().interactable = true;
+        trans.GetComponent<Image>().color = new Color(1, 1, 1, 1);
+        trans.Find("Text").GetComponent<Text>().color = new Color(1, 1, 1, 1);
+        trans.Find("Image").GetComponent<Image>().color = new Color(1, 1, 1, 1);
+        if (trans.Find("number"))
+        {
+            trans.Find("number").GetComponent<Text>().color = new Color(1, 1, 1, 1);
         }
     }
 

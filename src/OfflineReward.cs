@@ -209,9 +209,9 @@ public class OfflineReward : MonoBehaviour
             TimeSpan toNow = new TimeSpan(lTime);
             DateTime now = dtStart.Add(toNow);
 
-            // Only a larger day-of-year than the stored one counts as a new day and resets the
-            // daily counters.
-            if ((now.DayOfYear - lastDay) > 0)
+            // A day-of-year other than the stored one counts as a new day (also after the new
+            // year, when it is smaller) and resets the daily counters.
+            if ((now.DayOfYear - lastDay) != 0)
             {
                 PlayerPrefs.SetInt("DayOfYear", now.DayOfYear);
                 PlayerPrefs.SetInt("NewDay", 1);

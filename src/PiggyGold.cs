@@ -42,8 +42,8 @@ public class PiggyGold : MonoBehaviour
         oldgold += number;
         goldSlider.value = oldgold;
         gold.text = "$" + Conversion.StringUnit(oldgold);
-        // "##" stores the total rounded to a whole number.
-        PlayerPrefs.SetString("PiggyGold", oldgold.ToString("##"));
+        // "0" stores the total rounded to a whole number, "0" when it rounds to zero.
+        PlayerPrefs.SetString("PiggyGold", oldgold.ToString("0"));
         UpdateUI();
     }
 

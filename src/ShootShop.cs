@@ -188,7 +188,8 @@ public class ShootShop : MonoBehaviour
 
     /// <summary>
     /// Upgraded purchase from the ad popup: places the turret two indices above the normal tier but
-    /// charges tempPrice, the normal tier's price.
+    /// charges tempPrice, the normal tier's price grown by that tier's buys (the price the button
+    /// showed), which the button then shows again.
     /// </summary>
     void GenerateFort()
     {
@@ -198,7 +199,6 @@ public class ShootShop : MonoBehaviour
         int buyTimes = PlayerPrefs.GetInt("buyTimes" + (tempIndex + 2), 0);
         PlayerPrefs.SetInt("buyTimes" + (tempIndex + 2), buyTimes + 1);
         float downAddition = ShopManager.Instance.downAddition[PlayerPrefs.GetInt("downLevel", 1) - 1];
-        Gold.Instance.UseGold(tempPrice * downAddition);
         // tempIndex is never negative, so this sum is never 0 and the 1.175 branch always runs.
         if (tempIndex+2 == 0)
         {
@@ -208,10 +208,13 @@ public class ShootShop : MonoBehaviour
         }
         else
         {
-            tempPrice *= Mathf.Pow(1.175f, buyTimes);
-            transform.Find("buy").Find("price").GetComponent<Text>().text = Conversion.StringUnit(tempPrice * 1.175f * downAddition);
-            CheckBuyBtn(tempPrice * 1.175f * downAddition);
+            // The button buys the normal tier, whose buys are not counted here: its price grows
+            // by that tier's own buys and stays the next price.
+            tempPrice *= Mathf.Pow(1.175f, PlayerPrefs.GetInt("buyTimes" + tempIndex, 0));
+            transform.Find("buy").Find("price").GetComponent<Text>().text = Conversion.StringUnit(tempPrice * downAddition);
+            CheckBuyBtn(tempPrice * downAddition);
         }
+        Gold.Instance.UseGold(tempPrice * downAddition);
     }
 
 

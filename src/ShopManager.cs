@@ -291,8 +291,8 @@ public class ShopManager : MonoBehaviour {
         // Each purchase raises the price: slot 0 by 7% and the others by 17.5%. They are then
         // multiplied by the discount chosen by downLevel, which starts at 1 and indexes
         // downAddition from 0. For example, 1500 × 1.175² × 0.95 ≈ 1967.
-        fortCurPrice[0] = fortInitPrice[0] * Mathf.Pow(1.07f, (float)buyTimes[0]);
         int downLevel = PlayerPrefs.GetInt("downLevel", 1);
+        fortCurPrice[0] = fortInitPrice[0] * Mathf.Pow(1.07f, (float)buyTimes[0]) * downAddition[downLevel - 1];
         for (int i = 1; i <= fortNumber; i++)
         {
             fortCurPrice[i] = fortInitPrice[i] * Mathf.Pow(1.175f , (float)buyTimes[i]) * downAddition[downLevel - 1]; 
@@ -349,8 +349,9 @@ public class ShopManager : MonoBehaviour {
         //金币坦克购买
         for(int i = 0; i < goldFortBtn.Count; i++)
         {
-            // Compares gold buttons with fortCurPrice in the order they were added.
-            if (Conversion.FloatCompare( gold, fortCurPrice[i]))
+            // Compares each gold button with the price of its own row, as an ad row may stand
+            // between gold rows.
+            if (Conversion.FloatCompare( gold, fortCurPrice[goldFortBtn[i].parent.GetComponent<FortPurchase>().FortLevel - 1]))
             {
                 ShowBtn(goldFortBtn[i]);
             }

@@ -135,6 +135,7 @@ public class SpeedUpPop : MonoBehaviour
         _content.localScale = Vector3.zero;
        _image.localScale = Vector3.zero;
        _starbtn.localScale = Vector3.zero;
+       _timeBar.localScale = Vector3.zero;
      }
 
      public void StartCountDown()

@@ -143,9 +143,8 @@ public class StarGift : MonoBehaviour
 
     private void CheckButton()
     {
-        // Button state depends only on ad availability when enabled. It can re-enable the button
-        // after the gift has been completed.
-        if(TTADManager.Instance.couldShow)
+        // The button is on while an ad is available and the gift is not finished (tiers 1 to 3).
+        if(TTADManager.Instance.couldShow && giftLevel >= 1 && giftLevel <= 3)
         {
             adBtn.interactable = true;
             adImage.color = new Color(adImage.color.r,adImage.color.g,adImage.color.b, 1);

@@ -14,6 +14,8 @@ public class TurntableBound : MonoBehaviour
     private void OnEnable()
     {
         image = GetComponent<Image>();
+        // Tweens left from before a disable would overlap the new pulse.
+        image.DOKill();
         StartCoroutine(FadeBound());
     }
 

@@ -65,7 +65,11 @@ public static System.Action<String> OnRewardLoadedCallBack = null;
 
     public static int GetOsVersion()
     {
-        return _AndroidJavaObject.Call<int>("getOsVersion");
+        int version = 0;
+        if (_AndroidJavaObject != null) {
+            version = _AndroidJavaObject.Call<int>("getOsVersion");
+        }
+        return version;
     }
 
  private static AndroidJavaObject _AndroidJavaObject;

@@ -35,6 +35,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ABlastWorthUnderHalfACoinLeavesTheStoredAmountReadable()
+        {
+            var game = new Game(Game.Played());
+            game.Do("wait 0.2");
+            foreach (var b in Game.Bricks) Object.Destroy(b);
+            var brick = Object.Instantiate(BrickGenerate.Instance.bricks[0], BrickGenerate.Instance.parent);
+            brick.GetComponent<Brick>().healthInt = 0.1f;
+            brick.transform.position = new Vector3(0, 0.5f, 90);
+            game.Do("wait 0.1", "key A", "wait 1.5");
+            Assert.False(brick);
+            Assert.Equal("0", PlayerPrefs.GetString("PiggyGold"));
+        }
+
+        [Fact]
         public void ItHoldsUpToTwiceTheLeagueTargetAndTooFewStarsGrey()
         {
             var game = new Game(Game.Played(("PiggyGold", "900"), ("star", 2)));

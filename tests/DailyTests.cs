@@ -34,6 +34,12 @@ namespace Tests
             game.Do("click " + Pop + "/content/close", "wait 0.5");
             Assert.False(game.Active(Pop));
             Assert.Equal(1, Time.timeScale);
+
+            // A day stored late last year has a larger day of the year than today's.
+            game = new Game(Game.Played(("DayOfYear", System.DateTime.Now.DayOfYear + 1)));
+            game.Do("wait 3.5");
+            Assert.True(game.Active(Pop));
+            Assert.Equal(System.DateTime.Now.DayOfYear, PlayerPrefs.GetInt("DayOfYear"));
         }
 
         [Fact]
@@ -92,6 +98,8 @@ namespace Tests
             game.Do("click " + Gift + "/close", "wait 0.5");
             Assert.False(game.Active("CanvasTop/starGiftBG"));
             Assert.Equal(1, Time.timeScale);
+            game.Do("click CanvasTop/giftBtn");
+            Assert.False(game.Find(Gift + "/adBtn").GetComponent<Button>().interactable);
         }
 
         [Fact]

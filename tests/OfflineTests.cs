@@ -28,6 +28,13 @@ namespace Tests
             Assert.False(game.Active(Pop));
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(4000, Game.Gold, 1);
+
+            PlayerPrefs.SetInt("star", 5);
+            game.Do("pause");
+            PlayerPrefs.SetString("offlineTime", Game.Ago(6));
+            game.Do("resume", "wait 0.5");
+            Assert.True(game.Active(Pop));
+            Assert.True(game.Find(Pop + "/starBtn").GetComponent<Button>().interactable);
         }
 
         [Fact]

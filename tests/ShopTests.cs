@@ -100,6 +100,18 @@ namespace Tests
         }
 
         [Fact]
+        public void GoldRowsAfterTheAdRowAreCheckedAgainstTheirOwnPrice()
+        {
+            var game = new Game(Game.Played(("maxFortLv", 10), ("Gold", "50000"), ("FreeBuyRandom", 1), ("FreeBuyRandomIndex", 6)));
+            game.Do("wait 1", "click CanvasTop/shopBtn");
+            Assert.True(game.Active(Row(4) + "/AdBtn"));
+            Assert.False(game.Find(Row(6) + "/button").GetComponent<Button>().interactable);
+            game.Do("click " + Row(1) + "/button", "wait 0.5");
+            Assert.True(game.Find(Row(5) + "/button").GetComponent<Button>().interactable);
+            Assert.False(game.Find(Row(6) + "/button").GetComponent<Button>().interactable);
+        }
+
+        [Fact]
         public void AfterTenBuysInTheWindowTheUpgradeOfferGivesABetterTankForAnAd()
         {
             var game = new Game(Game.Played(("maxFortLv", 12), ("Gold", "1000000"), ("FortLevelUp", 10)));
@@ -160,6 +172,9 @@ namespace Tests
 
             game.Do("click CanvasTop/shop/back", "wait 1");
             Assert.Equal("95", game.Text("CanvasTop/ShootShop/buy/price"));
+            game.Do("click CanvasTop/shopBtn");
+            Assert.Equal("$95", game.Text("CanvasTop/shop/fortView/content/fort(Clone)/button/price"));
+            game.Do("click CanvasTop/shop/back", "wait 1");
             var balls = GameObject.Find("BallParent").transform;
             var ball = balls.GetChild(balls.childCount - 1).GetComponent<BallAtk>();
             Assert.Equal(0.67f * 1.05f, ball.atk, 4);

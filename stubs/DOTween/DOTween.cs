@@ -265,7 +265,7 @@ namespace DG.Tweening
         public static Tweener DOPath(this Transform t, Vector3[] path, float d, PathType pathType, PathMode pathMode) =>
             TweenManager.Add(new PathTweener(t, path, d));
 
-        public static int DOKill(this Transform t) => TweenManager.Kill(t);
+        public static int DOKill(this Component t) => TweenManager.Kill(t);
 
         public static Tweener DOFade(this Graphic g, float end, float d) =>
             F(g, () => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a), end, d);

@@ -300,6 +300,9 @@ namespace UnityStandIn
         internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat) =>
             invokes.Add(new InvokeCall { owner = owner, method = method, at = time + delay, repeat = repeat });
 
+        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && i.method == method);
+
         static void RunInvokes()
         {
             foreach (var i in invokes.ToArray())
@@ -332,7 +335,7 @@ namespace UnityStandIn
             }
         }
 
-        static void DestroyNow(UnityEngine.Object o)
+        internal static void DestroyNow(UnityEngine.Object o)
         {
             if (!o) return;
             if (o is GameObject g)

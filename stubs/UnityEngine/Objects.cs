@@ -44,6 +44,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
 
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
 
         public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, null, null);
@@ -219,6 +221,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 
         public static void print(object message) => Debug.Log(message);
     }
