@@ -29,10 +29,10 @@ public class Alarm : MonoBehaviour
     {
         // Each hidden colour differs from its visible pair only in alpha, so fades change only
         // transparency.
-        alarmColor = new Color(0.41568627450980394f, 0.0784313725490196f, 0.0784313725490196f, 0.403921568627451f);
-        lineColor = new Color(0.7725490196078432f, 0.10588235294117647f, 0.10588235294117647f, 1);
-        hideAlarm = new Color(0.41568627450980394f, 0.0784313725490196f, 0.0784313725490196f, 0);
-        hideLine = new Color(0.7725490196078432f, 0.10588235294117647f, 0.10588235294117647f, 0);
+        alarmColor = new Color(106f / 255f, 20f / 255f, 20f / 255f, 103f / 255f);
+        lineColor = new Color(197f / 255f, 27f / 255f, 27f / 255f, 1);
+        hideAlarm = new Color(106f / 255f, 20f / 255f, 20f / 255f, 0);
+        hideLine = new Color(197f / 255f, 27f / 255f, 27f / 255f, 0);
     }
     /// <summary>
     /// One pulse per second: a 0.5s fade in and a 0.5s fade out. Both the wait and the tweens use
