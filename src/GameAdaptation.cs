@@ -6,8 +6,7 @@ public class GameAdaptation : MonoBehaviour
     private float devWidth = 10.8f;
     void Start()
     {
-        // -1 is Unity's SleepTimeout.NeverSleep value.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Keeps at least 10.8 units of width visible. At 0.4615 aspect with orthographic size 5,
         // the width is 8.86, so the size becomes 6.09.
         float size = GetComponent<Camera>().orthographicSize * 1.92f;

@@ -49,6 +49,11 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40 }
 
     public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
