@@ -292,10 +292,10 @@ public class ShopManager : MonoBehaviour {
         // multiplied by the discount chosen by downLevel, which starts at 1 and indexes
         // downAddition from 0. For example, 1500 × 1.175² × 0.95 ≈ 1967.
         int downLevel = PlayerPrefs.GetInt("downLevel", 1);
-        fortCurPrice[0] = fortInitPrice[0] * Mathf.Pow(1.07f, (float)buyTimes[0]) * downAddition[downLevel - 1];
+        fortCurPrice[0] = fortInitPrice[0] * Mathf.Pow(1.07f, buyTimes[0]) * downAddition[downLevel - 1];
         for (int i = 1; i <= fortNumber; i++)
         {
-            fortCurPrice[i] = fortInitPrice[i] * Mathf.Pow(1.175f , (float)buyTimes[i]) * downAddition[downLevel - 1]; 
+            fortCurPrice[i] = fortInitPrice[i] * Mathf.Pow(1.175f , buyTimes[i]) * downAddition[downLevel - 1]; 
         }
     }
 

@@ -165,10 +165,10 @@ public class SpeedUpPop : MonoBehaviour
 if(!ShootShop.Instance.speedUp)
 {
 yield return new WaitForSecondsRealtime(1);
- timeBarFill.localScale = new Vector3((float)totalRewardTime/1800f,1,1);
+ timeBarFill.localScale = new Vector3(totalRewardTime/1800f,1,1);
 }
 else{
- timeBarFill.localScale = new Vector3((float)totalRewardTime/1800f,1,1);
+ timeBarFill.localScale = new Vector3(totalRewardTime/1800f,1,1);
 yield return new WaitForSecondsRealtime(1);
 }
          }

@@ -10,7 +10,7 @@ public class TankController_Cha : MonoBehaviour
         StartCoroutine("StartRotateSlef");
         // Screens with a height-to-width ratio near 2.16, e.g. 2340 × 1080 (2.167), get the turret
         // moved down 1.3 units.
-        if (Mathf.Abs((float)Screen.height / (float)Screen.width - 2.16f) < 0.01f)
+        if (Mathf.Abs((float)Screen.height / Screen.width - 2.16f) < 0.01f)
         {
             transform.position -= new Vector3(0, 1.3f, 0);
         }

@@ -17,7 +17,7 @@ public class TimerCreater : MonoBehaviour
 		{
 			clone = Instantiate(CloneTemp, transform.position, transform.rotation);
 			IsHaveUsed = true;
-			DontDestroyOnLoad(clone.transform.gameObject);
+			DontDestroyOnLoad(clone);
 		}
 	}
 }
