@@ -93,8 +93,7 @@ public class League : MonoBehaviour
    /// </summary>
    public void LeagueUp()
    {
-       int curleague = PlayerPrefs.GetInt("league", 0);
-       int curLeague =  curleague + 1;
+       int curLeague = PlayerPrefs.GetInt("league", 0) + 1;
        PlayerPrefs.SetInt("league", curLeague);
        TTADManager.Instance.Update_Level_Rank(curLeague);
        // The new icon starts at scale zero under newLeague. It is moved under leagueParent later,
@@ -152,8 +151,7 @@ public class League : MonoBehaviour
      /// </summary>
      public void LeagueDown()
    {
-       int curleague = PlayerPrefs.GetInt("league", 0);
-       int curLeague =  curleague - 1;
+       int curLeague = PlayerPrefs.GetInt("league", 0) - 1;
        PlayerPrefs.SetInt("league", curLeague);
        TTADManager.Instance.Downgrade_Level_Rank(curLeague);
 
@@ -198,11 +196,10 @@ public class League : MonoBehaviour
     public void InitLeagueTarget(int leagueNumber)
     {
         leagueTarget = new float[leagueNumber + 1];
-        float[] unlockTime = ShopManager.Instance.fortInitPrice;
+        float[] fortInitPrice = ShopManager.Instance.fortInitPrice;
         for (int j = 0; j <= leagueNumber; j++)
         {
-            leagueTarget[j] = unlockTime[j];
-            leagueTarget[j] = leagueTarget[j] * 3;
+            leagueTarget[j] = fortInitPrice[j] * 3;
         }
 
         

@@ -110,14 +110,12 @@ public class ShopChange : MonoBehaviour
     {
         for (int i = 0; i < downBtns.Length; i++)
         {
-            int down = 0;
-            down = i;
+            int down = i;
             downBtns[i].onClick.AddListener(() => OnDownClick(down+1));
         }
         for (int i = 0; i < upBtns.Length; i++)
         {
-            int up = 0;
-            up = i;
+            int up = i;
             upBtns[i].onClick.AddListener(() => OnUpClick(up+1));
         }
     }

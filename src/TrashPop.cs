@@ -31,8 +31,7 @@ public class TrashPop : MonoBehaviour
             tankMerge.ClearSelf();
             // The refund is ten coins of a tenth of the turret's starting price each, e.g. 500
             // pays 500.
-            var val = getGold / 10;
-            FlyDiamond.Instance.DestroyBrick(GameObject.Find("trashcan").transform, val, true, true);
+            FlyDiamond.Instance.DestroyBrick(GameObject.Find("trashcan").transform, getGold / 10, true, true);
         });
         cancle.onClick.AddListener(delegate
         {
