@@ -56,12 +56,12 @@ public class League : MonoBehaviour
        InitLeagueTarget(45);
    }
 
-   public Dictionary<string, string> fortChineseName;
+   public Dictionary<string, string> leagueChineseName;
 
    private void Start()
    {
        // The name table must be built before UpdateUI reads it.
-       InitfortChineseName();
+       InitLeagueChineseName();
        UpdateUI();
    }
 
@@ -80,7 +80,7 @@ public class League : MonoBehaviour
        // or the lookup throws KeyNotFoundException.
        if(Application.systemLanguage == SystemLanguage.Chinese||Application.systemLanguage == SystemLanguage.ChineseSimplified)
        {
-           leagueName.text = fortChineseName[leagues[curLeague].name];
+           leagueName.text = leagueChineseName[leagues[curLeague].name];
        }else
        {
            leagueName.text = leagues[curLeague].name;
@@ -123,7 +123,7 @@ public class League : MonoBehaviour
                 Destroy(curimage);
                if(Application.systemLanguage == SystemLanguage.Chinese||Application.systemLanguage == SystemLanguage.ChineseSimplified)
                {
-                   leagueName.text = fortChineseName[leagues[curLeague].name];
+                   leagueName.text = leagueChineseName[leagues[curLeague].name];
                }else
                {
                    leagueName.text = leagues[curLeague].name;
@@ -176,7 +176,7 @@ public class League : MonoBehaviour
                Destroy(curimage);
                 if(Application.systemLanguage == SystemLanguage.Chinese||Application.systemLanguage == SystemLanguage.ChineseSimplified)
                {
-                   leagueName.text = fortChineseName[leagues[curLeague].name];
+                   leagueName.text = leagueChineseName[leagues[curLeague].name];
                }else
                {
                    leagueName.text = leagues[curLeague].name;
@@ -241,7 +241,7 @@ public class League : MonoBehaviour
                 Destroy(curimage);
                 if(Application.systemLanguage == SystemLanguage.Chinese||Application.systemLanguage == SystemLanguage.ChineseSimplified)
                {
-                   leagueName.text = fortChineseName[leagues[curLeague].name];
+                   leagueName.text = leagueChineseName[leagues[curLeague].name];
                }else
                {
                    leagueName.text = leagues[curLeague].name;
@@ -261,55 +261,55 @@ public class League : MonoBehaviour
     /// <summary>
     /// Keys must match the leagues prefab names exactly. Add throws on a duplicate key.
     /// </summary>
-    private void InitfortChineseName()
+    private void InitLeagueChineseName()
     {
-        fortChineseName = new Dictionary<string, string>();
-        fortChineseName.Add("bronze4","青铜4");
-        fortChineseName.Add("bronze3","青铜3");
-        fortChineseName.Add("bronze2","青铜2");
-        fortChineseName.Add("bronze1","青铜1");
-        fortChineseName.Add("challenger","最强王者");
-        fortChineseName.Add("diamond1","钻石1");
-        fortChineseName.Add("diamond2","钻石2");
-        fortChineseName.Add("diamond3","钻石3");
-        fortChineseName.Add("diamond4","钻石4");
-        fortChineseName.Add("gold1","黄金1");
-        fortChineseName.Add("gold2","黄金2");
-        fortChineseName.Add("gold3","黄金3");
-        fortChineseName.Add("gold4","黄金4");
-        fortChineseName.Add("grandmaster1","超凡大师1");
-        fortChineseName.Add("grandmaster2","超凡大师2");
-        fortChineseName.Add("grandmaster3","超凡大师3");
-        fortChineseName.Add("grandmaster4","超凡大师4");
-        fortChineseName.Add("grandmaster5","超凡大师5");
-        fortChineseName.Add("master1","大师1");
-        fortChineseName.Add("master2","大师2");
-        fortChineseName.Add("master3","大师3");
-        fortChineseName.Add("master4","大师4");
-        fortChineseName.Add("master5","大师5");
-        fortChineseName.Add("platinum1","铂金1");
-        fortChineseName.Add("platinum2","铂金2");
-        fortChineseName.Add("platinum3","铂金3");
-        fortChineseName.Add("platinum4","铂金4");
-        fortChineseName.Add("silver1","白银1");
-        fortChineseName.Add("silver2","白银2");
-        fortChineseName.Add("silver3","白银3");
-        fortChineseName.Add("silver4","白银4");
-        fortChineseName.Add("infinite5","无限轮回5");
-        fortChineseName.Add("infinite4","无限轮回4");
-        fortChineseName.Add("infinite3","无限轮回3");
-        fortChineseName.Add("infinite2","无限轮回2");
-        fortChineseName.Add("infinite1","无限轮回1");
-        fortChineseName.Add("eternal5","永恒至尊5");
-        fortChineseName.Add("eternal4","永恒至尊4");
-        fortChineseName.Add("eternal3","永恒至尊3");
-        fortChineseName.Add("eternal2","永恒至尊2");
-        fortChineseName.Add("eternal1","永恒至尊1");
-        fortChineseName.Add("immortal1","不朽传说1");
-        fortChineseName.Add("immortal2","不朽传说2");
-        fortChineseName.Add("immortal3","不朽传说3");
-        fortChineseName.Add("immortal4","不朽传说4");
-        fortChineseName.Add("immortal5","不朽传说5");
+        leagueChineseName = new Dictionary<string, string>();
+        leagueChineseName.Add("bronze4","青铜4");
+        leagueChineseName.Add("bronze3","青铜3");
+        leagueChineseName.Add("bronze2","青铜2");
+        leagueChineseName.Add("bronze1","青铜1");
+        leagueChineseName.Add("challenger","最强王者");
+        leagueChineseName.Add("diamond1","钻石1");
+        leagueChineseName.Add("diamond2","钻石2");
+        leagueChineseName.Add("diamond3","钻石3");
+        leagueChineseName.Add("diamond4","钻石4");
+        leagueChineseName.Add("gold1","黄金1");
+        leagueChineseName.Add("gold2","黄金2");
+        leagueChineseName.Add("gold3","黄金3");
+        leagueChineseName.Add("gold4","黄金4");
+        leagueChineseName.Add("grandmaster1","超凡大师1");
+        leagueChineseName.Add("grandmaster2","超凡大师2");
+        leagueChineseName.Add("grandmaster3","超凡大师3");
+        leagueChineseName.Add("grandmaster4","超凡大师4");
+        leagueChineseName.Add("grandmaster5","超凡大师5");
+        leagueChineseName.Add("master1","大师1");
+        leagueChineseName.Add("master2","大师2");
+        leagueChineseName.Add("master3","大师3");
+        leagueChineseName.Add("master4","大师4");
+        leagueChineseName.Add("master5","大师5");
+        leagueChineseName.Add("platinum1","铂金1");
+        leagueChineseName.Add("platinum2","铂金2");
+        leagueChineseName.Add("platinum3","铂金3");
+        leagueChineseName.Add("platinum4","铂金4");
+        leagueChineseName.Add("silver1","白银1");
+        leagueChineseName.Add("silver2","白银2");
+        leagueChineseName.Add("silver3","白银3");
+        leagueChineseName.Add("silver4","白银4");
+        leagueChineseName.Add("infinite5","无限轮回5");
+        leagueChineseName.Add("infinite4","无限轮回4");
+        leagueChineseName.Add("infinite3","无限轮回3");
+        leagueChineseName.Add("infinite2","无限轮回2");
+        leagueChineseName.Add("infinite1","无限轮回1");
+        leagueChineseName.Add("eternal5","永恒至尊5");
+        leagueChineseName.Add("eternal4","永恒至尊4");
+        leagueChineseName.Add("eternal3","永恒至尊3");
+        leagueChineseName.Add("eternal2","永恒至尊2");
+        leagueChineseName.Add("eternal1","永恒至尊1");
+        leagueChineseName.Add("immortal1","不朽传说1");
+        leagueChineseName.Add("immortal2","不朽传说2");
+        leagueChineseName.Add("immortal3","不朽传说3");
+        leagueChineseName.Add("immortal4","不朽传说4");
+        leagueChineseName.Add("immortal5","不朽传说5");
     }
 
    

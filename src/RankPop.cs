@@ -41,19 +41,19 @@ public class RankPop : MonoBehaviour
     void Init()
     {
         int rankIndex = PlayerPrefs.GetInt("league", 0);
-        League leader = League.Instance;
+        League league = League.Instance;
         if(Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified)
         {
             // The Chinese name is looked up using the league's English name as the key.
-            rankName.text = leader.fortChineseName[leader.leagues[rankIndex].name];
+            rankName.text = league.leagueChineseName[league.leagues[rankIndex].name];
         }
         else
         {
-            rankName.text = leader.leagues[rankIndex].name;
+            rankName.text = league.leagues[rankIndex].name;
         }
         
-        Instantiate(leader.leagues[rankIndex - 1], curRankParent);
-        Instantiate(leader.leagues[rankIndex], nextRankParent);
+        Instantiate(league.leagues[rankIndex - 1], curRankParent);
+        Instantiate(league.leagues[rankIndex], nextRankParent);
 
         // Even ranks add rank/2*0.5% discount, and odd ranks add (rank/2+1)% attack. Integer
         // division happens first: rank 4 gives +1%, rank 5 gives +3%.
